@@ -1,0 +1,12 @@
+namespace Evbelio.Mail.Certificates
+{
+    public class EncryptingCertificateVersion : EvbelioCertificateVersion
+    {
+        public EncryptingCertificateVersion() : base()
+        {
+            Alogrithm = Constants.EncryptionAlgoName;
+            Software = Constants.EncryptionAlgoVersionName;
+            AlgorithmVersion = Constants.EncryptionAlgoVersion;
+        }
+    }
+}

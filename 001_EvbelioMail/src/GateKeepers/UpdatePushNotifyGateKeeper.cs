@@ -1,0 +1,9 @@
+namespace Evbelio.Mail.GateKeepers
+{
+    public class UpdatePushNotifyGateKeeper : BasicGateKeeper
+    {
+        public UpdatePushNotifyGateKeeper() : base(GateKeeperType.UpdatePushNotify)
+        {
+        }
+    }
+}

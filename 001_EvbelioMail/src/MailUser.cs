@@ -1,0 +1,9 @@
+namespace Evbelio.Mail
+{
+    public class MailUser : StandardIndividualProfile
+    {
+
+        public string MailUserHandle { get; set; }
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace Evbelio.Mail.Message
+{
+    public class BareAttachment
+    {
+        public string FileName { get; set; }
+        public long FileSize { get; set; }
+    }
+}

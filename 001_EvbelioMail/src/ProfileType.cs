@@ -1,0 +1,10 @@
+namespace Evbelio.Mail
+{
+    public enum ProfileType
+    {
+        Basic,
+        Standard,
+        Enhanced,
+        Max
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace Evbelio.Mobile.Attachments
+{
+    public interface IAttachment
+    {
+        Task<AttachmentStore> GetAttachement();
+        Task<AttachmentStore> SaveAttachement(string Path);
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Evbelio.Mobile.Helpers;
+using Evbelio.Classes;
+
+using Evbelio.Mobile.Views;
+using Evbelio.Mobile.ViewModels;
+namespace Evbelio.Mobile
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ConfirmClientByCCPage : ContentPage
+	{
+		public ConfirmClientByCCPage ()
+		{
+			InitializeComponent ();
+            ConfirmClientByCCView.Uri = Constants.ServerRoot.ServerRootURL + "/Htmlpage.aspx";
+            ConfirmClientByCCView.RegisterAction((data) =>
+            {
+                DisplayAlert("Alert", "Callback from javascript: " + data, "OK");
+            });
+        }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Evbelio.Mobile.Constants
+{
+    internal class AboutPageStrings
+    {
+        public const string OpenSourceLicenses = "Acknowledgements";
+    }
+}

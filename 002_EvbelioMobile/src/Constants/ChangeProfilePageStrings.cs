@@ -1,0 +1,7 @@
+namespace Evbelio.Mobile.Constants
+{
+    internal class ChangeProfilePageStrings
+    {
+        public const string ModifyMenuText = "Modify";
+    }
+}

@@ -1,0 +1,9 @@
+using Evbelio.Mail;
+
+namespace Evbelio.Mobile.Helpers
+{
+    public interface IVerificationCodeHelper
+    {
+        ProfileConfirmationCode VerificationProfileConfirmationCode { get; set; }
+    }
+}

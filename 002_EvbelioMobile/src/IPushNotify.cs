@@ -1,0 +1,7 @@
+namespace Evbelio.Mobile
+{
+    public interface IPushNotify
+    {
+        string PushNotificationId { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evbelio.Mobile
+{
+    public interface ISQLiteIO
+    {
+        string GetLocalSQLiteFilePath(string filename);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Evbelio.Mobile
+{
+    public interface ITimeOutCheck
+    {
+        DateTime LastUserInteractionDateTime { get; }
+    }
+}

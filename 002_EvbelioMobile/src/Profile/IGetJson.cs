@@ -1,0 +1,7 @@
+namespace Evbelio.Mobile.Profile
+{
+    public interface IGetJson
+    {
+        string GetJson();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evbelio.Mobile.Profile
+{
+	public class SubUserPrivateProfile : PrivateProfile
+	{
+		public bool NeedToResetPassword { get; set; }
+	}
+}

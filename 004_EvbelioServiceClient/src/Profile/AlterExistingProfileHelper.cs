@@ -1,0 +1,9 @@
+using Evbelio.ServiceClient.Transport;
+
+namespace Evbelio.ServiceClient.Profile
+{
+    class AlterExistingProfileHelper
+    {
+        
+    }
+}

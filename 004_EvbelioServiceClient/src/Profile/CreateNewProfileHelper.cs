@@ -1,0 +1,9 @@
+using Evbelio.ServiceClient.Transport;
+using Evbelio.Mail;
+
+namespace Evbelio.ServiceClient.Profile
+{
+    class CreateNewProfileHelper
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Evbelio.ServiceClient.Transport;
+
+namespace Evbelio.ServiceClient.Profile
+{
+    class ReKeyExistingProfileHelper
+    {
+    }
+}
