@@ -52,74 +52,74 @@ namespace Evbelio.ServiceClient
         public async Task<List<Mail.Transport.SimpleTransportEnvelope>> ReadMessagesFromServer(List<string> MessageIds, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         { 
             StreamContent StreamEnvelope = await TransportMgr.SerializeIntoStreamContent<List<string>>(MessageIds, SigningSk, EncryptSk);
-            AuthenticationHeaderValue AtHeader = await new HeaderAuthenticator(GateKeeperType.Core).GetHeader(SigningSk,EncryptSk);
+            AuthenticationHeaderValue AtHeader = await new HeaderAuthenticator(GateKeeperType.Messaging).GetHeader(SigningSk,EncryptSk);
             return await TransportMgr.PostStream<List<Mail.Transport.SimpleTransportEnvelope>>(StreamEnvelope, Paths.ServerPaths.FullyQualifiedPathToReadMessageMethod, AtHeader, cancellationToken);
         }
 
         public async Task<List<TransportResult>> WriteMessageToServer(Mail.Transport.SimpleTransportEnvelope envelope, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportSenderMgr.GetSystemMessageByPost<List<TransportResult>, SimpleTransportEnvelope>(envelope, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToWriteMessageMethod, cancellationToken, GateKeeperType.Core);
+            return await TransportSenderMgr.GetSystemMessageByPost<List<TransportResult>, SimpleTransportEnvelope>(envelope, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToWriteMessageMethod, cancellationToken, GateKeeperType.Messaging);
         }
 
         public async Task<List<TransportResult>> ConfirmReceivedMessage(List<string> MessageIds, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<List<TransportResult>, List<string>>(MessageIds, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToConfirmReceivedMessageMethod, cancellationToken, GateKeeperType.Core);
+            return await TransportMgr.GetSystemMessageByPost<List<TransportResult>, List<string>>(MessageIds, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToConfirmReceivedMessageMethod, cancellationToken, GateKeeperType.Messaging);
         }
 
         public async Task<List<TransportResult>> CheckIfMessageReceived(string SenderId, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<List<TransportResult>, string>(SenderId, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToCheckIfMessageReceivedMethod, cancellationToken, GateKeeperType.Core);
+            return await TransportMgr.GetSystemMessageByPost<List<TransportResult>, string>(SenderId, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToCheckIfMessageReceivedMethod, cancellationToken, GateKeeperType.Messaging);
         }
 
         public async Task<List<TransportPeekResult>> PeekMessages(string RecipientId, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<List<TransportPeekResult>, string>(RecipientId, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToPeekMessageMethod, cancellationToken, GateKeeperType.Core);
+            return await TransportMgr.GetSystemMessageByPost<List<TransportPeekResult>, string>(RecipientId, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToPeekMessageMethod, cancellationToken, GateKeeperType.Messaging);
         }
 
-        public async Task<TransportProfileResult> NewProfileRequest(string EmptyString,string SigningSk, string EncryptSk, CancellationToken cancellationToken)
+        public async Task<TransportProfileResult> NewProfileRequest(string EmptyString,string SigningSk, string EncryptSk, CancellationToken cancellationToken = default)
         {
             // no empty profile needs to be sent via stream for this
-            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, string>(EmptyString, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToNewProfileRequestMethod, cancellationToken, GateKeeperType.Initial);
+            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, string>(EmptyString, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToNewProfileRequestMethod, cancellationToken, GateKeeperType.RequestNewProfile);
         }
 
-        public async Task<TransportProfileResult> NewProfileCreate (ProfileConfirmationCode ConfirmationCode, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
+        public async Task<TransportProfileResult> NewProfileCreate (ProfileConfirmationCode ConfirmationCode, string SigningSk, string EncryptSk, CancellationToken cancellationToken = default)
         {
-            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, ProfileConfirmationCode>(ConfirmationCode, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToNewProfileCreateMethod, cancellationToken,GateKeeperType.InitialProceed);
+            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, ProfileConfirmationCode>(ConfirmationCode, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToNewProfileCreateMethod, cancellationToken,GateKeeperType.CreateNewProfile);
         }
 
-        public async Task<TransportProfileResult> AlterProfileCreate(ProfileConfirmationCode ConfirmationCode, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
+        public async Task<TransportProfileResult> AlterProfileCreate(ProfileConfirmationCode ConfirmationCode, string SigningSk, string EncryptSk, CancellationToken cancellationToken = default)
         {
-            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, ProfileConfirmationCode>(ConfirmationCode, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToAlterProfileMethod, cancellationToken, GateKeeperType.InitialCore);
+            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, ProfileConfirmationCode>(ConfirmationCode, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToAlterProfileMethod, cancellationToken, GateKeeperType.AlterProfile);
         }
 
         public async Task<TransportProfileResult> AlterProfileRequest(BasicIndividualProfile AlteredProfile, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, BasicIndividualProfile>(AlteredProfile, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToAlterProfileRequestMethod, cancellationToken, GateKeeperType.Lower);
+            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, BasicIndividualProfile>(AlteredProfile, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToAlterProfileRequestMethod, cancellationToken, GateKeeperType.RequestAlterProfile);
         }
 
         public async Task<TransportProfileResult> ReKeyProfile(ProfileConfirmationCode ConfirmationCode, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, ProfileConfirmationCode>(ConfirmationCode, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToReKeyProfileMethod, cancellationToken, GateKeeperType.InitialReplace);
+            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, ProfileConfirmationCode>(ConfirmationCode, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToReKeyProfileMethod, cancellationToken, GateKeeperType.ReKeyProfile);
         }
 
         public async Task<TransportProfileResult> ReKeyProfileRequest(BasicIndividualProfile AlteredProfile, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, BasicIndividualProfile>(AlteredProfile, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToReKeyProfileRequestMethod, cancellationToken, GateKeeperType.DowngradeFull);
+            return await TransportMgr.GetSystemMessageByPost<TransportProfileResult, BasicIndividualProfile>(AlteredProfile, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToReKeyProfileRequestMethod, cancellationToken, GateKeeperType.RequestReKeyProfile);
         } 
 
         public async Task<TransportProfileByPhoneResult> GetProfilesByPhone(List<string> PhoneNumbers, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<TransportProfileByPhoneResult, List<string>>(PhoneNumbers, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToProfileByPhoneMethod, cancellationToken, GateKeeperType.LowerCore);
+            return await TransportMgr.GetSystemMessageByPost<TransportProfileByPhoneResult, List<string>>(PhoneNumbers, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToProfileByPhoneMethod, cancellationToken, GateKeeperType.ProfileByPhoneLookup);
         }
 
         public async Task<List<TransportContactsMessageResult>> ContactsInvite(List<ContactsInviteMessage> Contacts, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<List<TransportContactsMessageResult>, List<ContactsInviteMessage>>(Contacts, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToInviteContactsMethod, cancellationToken, GateKeeperType.LowerCoreInvite);
+            return await TransportMgr.GetSystemMessageByPost<List<TransportContactsMessageResult>, List<ContactsInviteMessage>>(Contacts, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToInviteContactsMethod, cancellationToken, GateKeeperType.ContactInvite);
         }
         
         public async Task<TransportResult> UpdatePushNotify(PushNotifyDigest PushNotify, string SigningSk, string EncryptSk, CancellationToken cancellationToken)
         {
-            return await TransportMgr.GetSystemMessageByPost<TransportResult,PushNotifyDigest>(PushNotify, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToUpdatePushNotifyMethod, cancellationToken, GateKeeperType.LowerCoreUpper);
+            return await TransportMgr.GetSystemMessageByPost<TransportResult,PushNotifyDigest>(PushNotify, SigningSk, EncryptSk, Paths.ServerPaths.FullyQualifiedPathToUpdatePushNotifyMethod, cancellationToken, GateKeeperType.UpdatePushNotify);
         }
         
     }

@@ -32,7 +32,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
         {
             switch ( AuthenticationType )
             {
-                case GateKeeperType.AlterExistingProfile:
+                case GateKeeperType.AlterProfile:
                     {
                         AlterExistingProfileGateKeeper alterKeeper = new AlterExistingProfileGateKeeper
                         {
@@ -42,7 +42,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
                         return AuthenticationHeader =
                             await GetHeaderValue<AlterExistingProfileGateKeeper>( alterKeeper, SigningSk, EncryptSk );
                     }
-                case GateKeeperType.NewProfileCreate:
+                case GateKeeperType.CreateNewProfile:
                     {
                         NewProfileCreateGateKeeper newKeeper = new NewProfileCreateGateKeeper
                         {
@@ -51,7 +51,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
 
                         return AuthenticationHeader = await GetHeaderValue<NewProfileCreateGateKeeper>( newKeeper, SigningSk, EncryptSk );
                     }
-                case GateKeeperType.NewProfileRequest:
+                case GateKeeperType.RequestNewProfile:
                     {
                         NewProfileRequestGateKeeper newKeeper = new NewProfileRequestGateKeeper
                         {
@@ -60,7 +60,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
 
                         return AuthenticationHeader = await GetHeaderValue<NewProfileRequestGateKeeper>( newKeeper, SigningSk, EncryptSk );
                     }
-                case GateKeeperType.WriteMessage:
+                case GateKeeperType.Messaging:
                     {
                         MessagingGateKeeper headKeeper = new MessagingGateKeeper
                         {
@@ -78,7 +78,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
 
                         return AuthenticationHeader = await GetHeaderValue<ReKeyProfileGateKeeper>( reKeyKeeper, SigningSk, EncryptSk );
                     }
-                case GateKeeperType.ReKeyProfileRequest:
+                case GateKeeperType.RequestReKeyProfile:
                     {
                         ReKeyProfileRequestGateKeeper reKeyKeeper = new ReKeyProfileRequestGateKeeper
                         {
@@ -87,7 +87,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
 
                         return AuthenticationHeader = await GetHeaderValue<ReKeyProfileRequestGateKeeper>( reKeyKeeper, SigningSk, EncryptSk );
                     }
-                case GateKeeperType.AlterExistsingProfileRequest:
+                case GateKeeperType.RequestAlterProfile:
                     {
                         AlterExistingProfileRequestGateKeeper alterKeeper = new AlterExistingProfileRequestGateKeeper
                         {
@@ -132,7 +132,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
         {
             DataPackager<T> AuthPackage = new DataPackager<T>( new BasicIndividualProfile( ClientSender.ClientIndividual! ), new BasicIndividualProfile( (BasicIndividualProfile)ServerRecipient.ServerIndividual! ), Package );
 
-            SimpleTransportEnvelope Env = AuthPackage.CreateSystemSTE( SigningSk: SigningSk, EncryptSk: EncryptSk );
+            SimpleTransportEnvelope Env = AuthPackage.CreateSystemSTE( SenderSigningSk: SigningSk, SenderCryptSk: EncryptSk );
 
             String EncodedSystemEnv = await Task.Run( () =>
             {

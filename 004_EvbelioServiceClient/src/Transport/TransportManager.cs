@@ -68,14 +68,14 @@ namespace Evbelio.ServiceClient.Transport
         /// Gets message from server, which should be system Result message 
         /// </summary>
         /// <returns></returns>
-        internal async Task<T> GetSystemMessageByPost<T, U>(U Package, string SigningSk, string EncryptSk, Uri FullyQualifiedPathToMethod, CancellationToken cancellationToken, GateKeeperType AuthenticationType = GateKeeperType.Core)
+        internal async Task<T> GetSystemMessageByPost<T, U>(U Package, string SigningSk, string EncryptSk, Uri FullyQualifiedPathToMethod, CancellationToken cancellationToken, GateKeeperType AuthenticationType = GateKeeperType.Messaging)
         {
 
             StreamContent StreamEnvelope = await SerializeIntoStreamContent<U>(Package, SigningSk, EncryptSk);
             AuthenticationHeaderValue AtHeader = await new HeaderAuthenticator(AuthenticationType).GetHeader(SigningSk, EncryptSk);
             SimpleTransportEnvelope envelope = await PostStream<SimpleTransportEnvelope>(StreamEnvelope, FullyQualifiedPathToMethod,AtHeader, cancellationToken);
             BasicIndividualProfile RecipIgnore = null;
-            return new MessageUnpack().UnpackBodyFromSystemMessage<T>(envelope, EncryptSk, ref RecipIgnore);
+            return new MessageUnpack().UnpackBodyFromSystemMessage<T>(envelope, EncryptSk, out RecipIgnore);
         }
 
         #endregion Key Generation and Envelope Serialization
