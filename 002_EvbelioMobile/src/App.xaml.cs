@@ -7,25 +7,12 @@
  * timeout timer only while a profile is open, and OnSleep stops it.
  */
 using System;
-using Evbelio.Mobile.ConnectionHelpers;
 using Evbelio.Mobile.Constants;
-using Evbelio.Mobile.FlyingObject;
 using Evbelio.Mobile.Helpers;
-using Evbelio.Mobile.Mailboxes.Inbox;
-using Evbelio.Mobile.Mailboxes.ToOpen;
-using Evbelio.Mobile.Mailboxes.Trash;
-using Evbelio.Mobile.MailSend;
-using Evbelio.Mobile.PopUp;
 using Evbelio.Mobile.Profile;
 using Evbelio.Mobile.SQLite;
-using Evbelio.Mobile.Evbelio.Mobile.FlyingObjects;
-using Evbelio.Mobile.EvbelioMaster;
 using Evbelio.Mobile.TimeOut;
 using Xamarin.Forms;
-using Evbelio.Mobile.FlightDetails;
-using Evbelio.Mobile.MailPacket;
-using Evbelio.Mobile.Pickers;
-using Evbelio.Mobile.MailDetails;
 using System.Net.Http;
 using Evbelio.Mobile.EvbelioSettings;
 using Evbelio.ServiceClient;
@@ -50,9 +37,10 @@ namespace Evbelio.Mobile
             set
             {
                 isUserLoggedIn = value;
-                // BeginInvoke runs the callback asynchronously, so the setter never waits for push
+                // Task.Run raises the callback without waiting, so the setter never waits for push
                 // registration; while IsLoggedIn is unassigned nothing is raised.
-                IsLoggedIn?.BeginInvoke(value, null, null);
+                var isLoggedIn = IsLoggedIn;
+                if (isLoggedIn != null) System.Threading.Tasks.Task.Run(() => isLoggedIn(value));
             }
         }
 

@@ -77,6 +77,9 @@ namespace Evbelio.Mobile
 			}
 			else
             {
+				OpenSettings.MultiUseSettings = OpenSettings.MultiUseSettings ?? new SettingsDef();
+				OpenSettings.MultiUseSettings.BioMetricsEnabled = true;
+				SettingsManager.SaveSettings(OpenSettings.MultiUseSettings);
 				await Application.Current.MainPage.DisplayAlert(Title, "Your password has been changed", "Ok");
 			}
 			await Navigation.PopModalAsync();

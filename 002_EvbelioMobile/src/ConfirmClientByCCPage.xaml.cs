@@ -3,10 +3,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Evbelio.Mobile.Helpers;
-using Evbelio.Classes;
 
 using Evbelio.Mobile.Views;
-using Evbelio.Mobile.ViewModels;
 namespace Evbelio.Mobile
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]

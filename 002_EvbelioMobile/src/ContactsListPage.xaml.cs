@@ -10,7 +10,6 @@ namespace Evbelio.Mobile
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlFilePath("ContactsListPage.xaml")]
     public partial class ContactsListPage : ContentPage
     {
         private List<EvbelioContacts> evbelioContacts;

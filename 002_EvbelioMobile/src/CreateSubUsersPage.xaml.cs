@@ -155,7 +155,7 @@ namespace Evbelio.Mobile
 
         void LoadSubUserList()
         {
-            var subUsers = Evbelio.Mobile.SubUsers.SubUserHelper.LoadSubUserList(SubUsers);
+            Evbelio.Mobile.SubUsers.SubUserHelper.LoadSubUserList(SubUsers);
         }
 
         protected override bool OnBackButtonPressed()

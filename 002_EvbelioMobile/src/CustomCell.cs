@@ -1,8 +1,6 @@
-using Evbelio.Mobile.Extensions;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 
 namespace Evbelio.Mobile
 {

@@ -46,6 +46,11 @@ namespace Evbelio.Mobile
 
             btnReply.Clicked += BtnReply_ClickedAsync;
             btnGetAttachments.Clicked += BtnGetAttachments_Clicked;
+
+            var toolbarSignatures = new ToolbarItem { Text = "Signatures" };
+            toolbarSignatures.Clicked += async (s, e) => await Navigation.PushAsync(new SingleMessagePage(FilterMessageId, BindLetterRollViewModel.IsModeReceiving));
+            ToolbarItems.Add(toolbarSignatures);
+
             LoadFormData();
         }
 

@@ -20,7 +20,7 @@ namespace Evbelio.Mobile.Helpers
             return evbelioContacts.Where(c => !InvitedContacts.Contains(c, new SQLiteWriteOperations.CompareContactItem())).ToList();
         }
 
-        public async Task<List<EvbelioContacts>> SendInvitationToContacts(List<EvbelioContacts> evbelioContacts, System.Threading.CancellationToken cancellation)
+        public async Task<List<EvbelioContacts>> SendInvitationToContacts(List<EvbelioContacts> evbelioContacts, System.Threading.CancellationToken cancellation = default)
         {
             var cil = evbelioContacts.Select(s => new ContactsInviteMessage() { CompoundName = s.CompoundName, FirstName = s.FirstName, LastName = s.LastName, Message = "You're invited to use secure Evbelio Mail!", NormalizedPhoneNumber = s.PhoneNumber });
 

@@ -1,11 +1,7 @@
 using Xamarin.Forms;
 using Evbelio.Mobile.SQLite;
-using Evbelio.Mobile.ServiceClient;
 using System.Security.Cryptography;
 using Evbelio.Mobile.Profile;
-using Evbelio.Mobile.SecureData;
-using static Evbelio.Mobile.ServiceClient.UserProfileDownload;
-using Evbelio.Mobile.ServiceMethods;
 
 namespace Evbelio.Mobile.Helpers
 {

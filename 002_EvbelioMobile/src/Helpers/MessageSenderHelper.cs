@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Evbelio.Mobile.ServiceClient;
 using Evbelio.Mail.Message;
-using Evbelio.Mobile.SecureData;
 using System.Threading.Tasks;
-using Evbelio.Mail.Model;
 using Newtonsoft.Json;
 using Evbelio.Mobile.Profile;
 using Evbelio.Mobile.FrontFacing;

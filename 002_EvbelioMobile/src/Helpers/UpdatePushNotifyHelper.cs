@@ -11,7 +11,7 @@ namespace Evbelio.Mobile.Helpers
 {
     internal class UpdatePushNotifyHelper
     {
-        public async Task<string> UpdatePushNotification(CancellationToken cancellation)
+        public async Task<string> UpdatePushNotification(CancellationToken cancellation = default)
         {
             PushNotifyDigest? UpdateDigest = null;
             if (MobileNotifyManager.IsTimeToUpdateServerWithNewId(OpenSettings.MultiUseSettings))

@@ -26,7 +26,7 @@ namespace Evbelio.Mobile.Messages
 
         static async Task<EncryptedLetterRoll> PullMessageFromDB(string messageId)
         {
-            EvbelioSentMsgs msg = await SQLiteReadOperations.GetItemAsync(messageId);
+            EvbelioReceivedMsgs msg = await SQLiteReadOperations.GetItemAsync(messageId);
             Envelope envelope = DeserializeObject<Envelope>(msg.EvbelioMsg);
             return envelope.EnclosedLetterRoll;
         }
@@ -198,7 +198,7 @@ namespace Evbelio.Mobile.Messages
                     {
                         try
                         {
-                            List<ServerTransportResponse> responses =
+                            List<TransportResult> responses =
                                 await App.MainClientComMgr.WriteMessageToServer(ste,
                                 OpenProfile.MultiUseProfile.PrivateSigningKeyBase64,
                                 OpenProfile.MultiUseProfile.PrivateEncryptKeyBase64, cancellation);

@@ -6,7 +6,7 @@ namespace Evbelio.Mobile.RegEx
 {
     public static class NoNewLine
     {
-        public static string GetStringWithoutNewLine(string source, int MaxChars)
+        public static string GetStringWithoutNewLine(this string source, int MaxChars)
         {
             var result = string.Concat(Regex.Matches(source, @"[^\n\r]+").OfType<Match>().Select(s => " " +s.Value)).Trim();
             return result.Substring(0, result.Length > MaxChars ? MaxChars : result.Length);

@@ -12,13 +12,13 @@ namespace Evbelio.Mobile.SQLite
         /// Creates the table for T if it is missing, or adds missing columns; T needs a
         /// parameterless constructor for SQLite-net's mapping.
         /// </summary>
-        public static async Task<CreateTablesResult> CreateTable<T>(SQLiteAsyncConnection SQLiteCon) where T : new()
+        public static async Task<CreateTableResult> CreateTable<T>(SQLiteAsyncConnection SQLiteCon) where T : new()
         {
             var result = await SQLiteCon.CreateTableAsync<T>();
             return result;
         }
 
-        public static async Task<CreateTablesResult[]> CreateEvbelioSQLiteEnvironment(SQLiteAsyncConnection SQLiteCon)
+        public static async Task<CreateTableResult[]> CreateEvbelioSQLiteEnvironment(SQLiteAsyncConnection SQLiteCon)
         {
             // The contacts table is dropped first, so every call erases stored contacts before
             // recreating the table empty. The other tables are only created if missing.

@@ -40,9 +40,10 @@ namespace Evbelio.Mobile.TimeOut
         {
             Stop();
             HasTimerTimedOut = true;
-            // Handlers run without the tick waiting for them; with no subscriber nothing is
-            // called.
-            TimeOut?.BeginInvoke(null, null);
+            // Handlers run on Task.Run, without the tick waiting for them; with no subscriber
+            // nothing is called.
+            var timeOut = TimeOut;
+            if (timeOut != null) System.Threading.Tasks.Task.Run(timeOut);
         }
 
         public static void Start()

@@ -4,7 +4,6 @@
  */
 using System;
 using Xamarin.Forms;
-using Evbelio.Mobile.ViewModels;
 
 namespace Evbelio.Mobile.Views
 {

@@ -2,8 +2,6 @@
  * Code-behind for a page that stacks a TestContentView above a button, and subscribes to changes
  * in the view's item collection once the XAML has loaded.
  */
-using Evbelio.Mobile.Enumerations;
-using Evbelio.Mobile.ViewModels;
 using Evbelio.Mobile.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,0 +1,58 @@
+using System;
+using Evbelio.Mobile.BioMetrics;
+using Evbelio.Mobile.Constants;
+using Evbelio.Mobile.EvbelioSettings;
+using Evbelio.Mobile.Profile;
+using Evbelio.Mobile.TimeOut;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Evbelio.Mobile
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LockOutPage : ContentPage
+    {
+        public LockOutPage()
+        {
+            InitializeComponent();
+            entryPassword.Focused += EntryPassword_Focused;
+            btnUnlock.Clicked += BtnUnlock_Clicked;
+        }
+
+        private async void EntryPassword_Focused(object sender, FocusEventArgs e)
+        {
+            if (OpenSettings.MultiUseSettings?.BioMetricsEnabled == true)
+            {
+                BiometricsStore pass = null;
+                try
+                {
+                    pass = await DependencyService.Get<IBioMetrics>().GetPassword();
+                }
+                catch { }
+                entryPassword.Text = pass != null ? pass.Password : "";
+            }
+        }
+
+        private async void BtnUnlock_Clicked(object sender, EventArgs e)
+        {
+            // The password of whoever is logged in: a delegate's opens the shared main password.
+            try
+            {
+                string password = entryPassword.Text ?? "";
+                ProfileManager.GetProfile(OpenProfile.IsSubUserDelegateLogin ? SubUserProfileManager.GetSharedPassword(password, OpenProfile.SubUserInfo) : password);
+            }
+            catch
+            {
+                await DisplayAlert(Title, LockOutPageStrings.PasswordErrorUnableToLogin, "Ok");
+                return;
+            }
+            await Navigation.PopModalAsync();
+            EvbelioTimeoutTimer.Start();
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            return true;
+        }
+    }
+}
