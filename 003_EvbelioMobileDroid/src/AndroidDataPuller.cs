@@ -6,6 +6,7 @@ using Evbelio.Mobile.DataPuller;
 using Evbelio.Mobile.Profile;
 using Evbelio.Mobile.SQLite;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evbelio.Mobile.Droid.AndroidDataPuller))]
 namespace Evbelio.Mobile.Droid
 {
     public class AndroidDataPuller : IDataPuller

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Evbelio.Mobile.Attachments;
 using Evbelio.Mobile.Messages;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evbelio.Mobile.Droid.AndroidDataSender))]
 namespace Evbelio.Mobile.Droid
 {
     class AndroidDataSender : IMessageSender

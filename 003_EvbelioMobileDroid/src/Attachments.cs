@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Evbelio.Mobile.Attachments;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evbelio.Mobile.Droid.Attachments))]
 namespace Evbelio.Mobile.Droid
 {
     public class Attachments : IAttachment

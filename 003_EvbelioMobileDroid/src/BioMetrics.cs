@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Evbelio.Mobile.BioMetrics;
 using Evbelio.Mobile.Helpers;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evbelio.Mobile.Droid.BioMetrics))]
 namespace Evbelio.Mobile.Droid
 {
     internal class BioMetrics : IBioMetrics

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Evbelio.Mobile.SQLite;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evbelio.Mobile.Droid.ContactsLoader))]
 namespace Evbelio.Mobile.Droid
 {
     public class ContactsLoader : Android.Support.V4.Content.CursorLoader, IContactsLoader
@@ -53,7 +54,7 @@ namespace Evbelio.Mobile.Droid
 
             if (AllGranted)
             {
-                IsContactsListAvailable.BeginInvoke(true, null, null);
+                System.Threading.Tasks.Task.Run(() => IsContactsListAvailable(true));
             }
 
             return taskCompletionSource.Task;

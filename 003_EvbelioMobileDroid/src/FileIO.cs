@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evbelio.Mobile.Droid.FileIO))]
 namespace Evbelio.Mobile.Droid
 {
     public class FileIO : IFileIO

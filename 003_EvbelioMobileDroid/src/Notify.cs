@@ -3,6 +3,7 @@ using Android.OS;
 using Android.App;
 using Android.Support.V4.App;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evbelio.Mobile.Droid.Notify))]
 namespace Evbelio.Mobile.Droid
 {
     class Notify : INotify
