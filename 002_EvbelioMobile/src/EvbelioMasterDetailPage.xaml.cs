@@ -36,7 +36,7 @@ namespace Evbelio.Mobile
 
             // Pages that take a bool get the menu row's TargetArguments.
             Page page = item.TargetType.GetConstructor(new[] { typeof(bool) }) != null
-                ? (Page)Activator.CreateInstance(item.TargetType, item.TargetArguments)
+                ? (Page)Activator.CreateInstance(item.TargetType, new object[] { item.TargetArguments })
                 : (Page)Activator.CreateInstance(item.TargetType);
 
             Detail = new NavigationPage(page);

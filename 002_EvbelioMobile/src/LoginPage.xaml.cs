@@ -79,21 +79,21 @@ namespace Evbelio.Mobile.Login
                 await Navigation.PushModalAsync(new ProfileSubUserPage(true));
                 return;
             }
-            await NavigateToMessages(Navigation);
+            await NavigateToMessages();
         }
 
         /// <summary>
         /// After a login: the menu for the logged-in user, the login pages closed, Messages shown
         /// and the idle timer started.
         /// </summary>
-        internal static async Task NavigateToMessages(INavigation navigation)
+        internal static async Task NavigateToMessages()
         {
             App.IsUserLoggedIn = true;
             var main = (MasterDetailPage)Application.Current.MainPage;
             ((EvbelioMasterPage)main.Master).LoadMenuListAndHeaderUserName();
 
-            while (navigation.ModalStack.Count > 0)
-                await navigation.PopModalAsync();
+            while (main.Navigation.ModalStack.Count > 0)
+                await main.Navigation.PopModalAsync();
 
             main.Detail = new NavigationPage(new MessagesPage());
             EvbelioTimeoutTimer.Start();

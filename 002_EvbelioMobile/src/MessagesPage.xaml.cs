@@ -46,22 +46,30 @@ namespace Evbelio.Mobile
 
             StatusQueueTimer.NewDisplayMessage = (message) => Device.BeginInvokeOnMainThread(() => labelStatus.Text = message.Message);
             App.IsResuming = (isResuming) => IsAppSleeping = !isResuming;
+
+            // The Android background job hands over what it pulled from the server.
+            MessagingCenter.Subscribe<BackgroundServiceStorage>(this, "", BackgroundServiceStored);
+        }
+
+        private void BackgroundServiceStored(BackgroundServiceStorage storage)
+        {
+            // A list that the menu has replaced no longer listens.
+            if (!(Application.Current.MainPage is MasterDetailPage main) || main.Detail.Navigation.NavigationStack.FirstOrDefault() != this)
+            {
+                MessagingCenter.Unsubscribe<BackgroundServiceStorage>(this, "");
+                return;
+            }
+
+            int added = BindMessagesViewModel.IsModeReceiving ? MergeItems(storage.Message) : storage.Message?.Count ?? 0;
+            if (IsAppSleeping && added > 0)
+            {
+                DependencyService.Get<INotify>().DisplayNotification(NewMessageNotificationStrings.NotificationTitle, NewMessageNotificationStrings.NotificatioMessage, added);
+            }
         }
 
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-
-            // The Android background job hands over what it pulled from the server.
-            MessagingCenter.Subscribe<BackgroundServiceStorage>(this, "", (storage) =>
-            {
-                int added = BindMessagesViewModel.IsModeReceiving ? MergeItems(storage.Message) : storage.Message?.Count ?? 0;
-                if (IsAppSleeping && added > 0)
-                {
-                    DependencyService.Get<INotify>().DisplayNotification(NewMessageNotificationStrings.NotificationTitle, NewMessageNotificationStrings.NotificatioMessage, added);
-                }
-            });
-
             try
             {
                 items.Clear();
@@ -71,12 +79,6 @@ namespace Evbelio.Mobile
             {
                 StatusQueue.AddMessage(MessagesPageStrings.UnableToRefreshFromLocalDB);
             }
-        }
-
-        protected override void OnDisappearing()
-        {
-            MessagingCenter.Unsubscribe<BackgroundServiceStorage>(this, "");
-            base.OnDisappearing();
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace Evbelio.Mobile
 
             if (IsPasswordResetRequired)
             {
-                await LoginPage.NavigateToMessages(Navigation);
+                await LoginPage.NavigateToMessages();
             }
             else
             {

@@ -16,7 +16,7 @@ namespace Evbelio.Phone
 {
     partial class Screen
     {
-        const string Help = "Commands: type NAME TEXT | focus NAME | tap NAME-or-TEXT | toggle NAME | choose NAME INDEX | row LIST INDEX | "
+        const string Help = "Commands: type NAME TEXT | focus NAME | tap NAME-or-TEXT | toggle NAME | toggle LIST INDEX | choose NAME INDEX | row LIST INDEX | "
             + "action LIST INDEX TEXT | refresh LIST | menu [INDEX] | back | answer TEXT | file PATH | folder PATH | cancel | unlock | "
             + "allow | deny | js TEXT | job | open PAGE | sleep | resume | idle MINUTES | wait SECONDS | quit";
 
@@ -40,11 +40,11 @@ namespace Evbelio.Phone
 
             switch (command)
             {
-                case "type": Find<InputView>(Arg(1)).Text = Rest(2); break;
+                case "type": Enabled(Find<InputView>(Arg(1))).Text = Rest(2); break;
                 case "focus": Focus(Find<VisualElement>(Arg(1))); break;
                 case "tap": Tap(Rest(1)); break;
-                case "toggle": var toggle = Find<Switch>(Arg(1)); toggle.IsToggled = !toggle.IsToggled; break;
-                case "choose": Find<Picker>(Arg(1)).SelectedIndex = int.Parse(Arg(2)); break;
+                case "toggle": Toggle(Arg(2).Length > 0 ? Descendants(Find<ListView>(Arg(1)).TemplatedItems[int.Parse(Arg(2))]).OfType<Switch>().First() : Find<Switch>(Arg(1))); break;
+                case "choose": Enabled(Find<Picker>(Arg(1))).SelectedIndex = int.Parse(Arg(2)); break;
                 case "row": var list = Find<ListView>(Arg(1)); list.NotifyRowTapped(int.Parse(Arg(2)), list.TemplatedItems[int.Parse(Arg(2))]); break;
                 case "action": ContextAction(Find<ListView>(Arg(1)), int.Parse(Arg(2)), Rest(3)); break;
                 case "refresh": Find<ListView>(Arg(1)).BeginRefresh(); break;
@@ -100,6 +100,11 @@ namespace Evbelio.Phone
                 foreach (var descendant in Descendants(child))
                     yield return descendant;
         }
+
+        static void Toggle(Switch toggle) => Enabled(toggle).IsToggled = !toggle.IsToggled;
+
+        static T Enabled<T>(T element) where T : VisualElement =>
+            element.IsEnabled ? element : throw new InvalidOperationException($"{element.StyleId ?? element.GetType().Name} is disabled");
 
         static void Focus(VisualElement element)
         {
@@ -225,7 +230,7 @@ namespace Evbelio.Phone
                 ?? throw new ArgumentException("no page " + typeName);
             var page = type.GetConstructor(Type.EmptyTypes) != null
                 ? (Page)Activator.CreateInstance(type)
-                : (Page)Activator.CreateInstance(type, true);
+                : (Page)Activator.CreateInstance(type, new object[] { true });
             var main = (MasterDetailPage)Application.Current.MainPage;
             _ = main.Detail.Navigation.PushAsync(page);
         }

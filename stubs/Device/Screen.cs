@@ -65,9 +65,19 @@ namespace Evbelio.Phone
                 Subscribed = true;
             }
 
-            foreach (var page in Shown(App.MainPage).Concat(App.NavigationProxy.ModalStack.SelectMany(Shown)))
+            // Pages under a modal page are rendered too: their web views load and their renderers are made.
+            foreach (var page in Shown(App.MainPage).Concat(App.NavigationProxy.ModalStack.SelectMany(Shown)).ToList())
+            {
                 if (!page.IsPlatformEnabled)
                     page.IsPlatformEnabled = true;
+                foreach (var view in Descendants((page as ContentPage)?.Content).OfType<View>())
+                {
+                    if (view is Xamarin.Forms.WebView web)
+                        ShowWebPage(web);
+                    else if (Registrar.Registered.GetHandlerTypeForObject(view) is Type rendererType)
+                        ShowRendered(view, rendererType);
+                }
+            }
 
             var shown = Shown(TopModal ?? App.MainPage).ToList();
             foreach (var page in ShownPages.Except(shown).Reverse())
@@ -115,7 +125,7 @@ namespace Evbelio.Phone
             foreach (var sheet in ActionSheets)
                 text.AppendLine($"[action sheet] {sheet.Title}: {string.Join(" | ", sheet.Buttons)} [{sheet.Cancel}]");
             foreach (var alert in Alerts)
-                text.AppendLine($"[alert] {alert.Title}: {alert.Message} [{alert.Accept}]" + (alert.Cancel != null ? $" [{alert.Cancel}]" : ""));
+                text.AppendLine($"[alert] {alert.Title}: {alert.Message} " + string.Join(" ", new[] { alert.Accept, alert.Cancel }.Where(b => b != null).Select(b => $"[{b}]")));
 
             text.Append("> ");
             Console.WriteLine(text.ToString());
@@ -236,7 +246,7 @@ namespace Evbelio.Phone
                 var row = new StringBuilder();
                 RenderRow(cell, page, row);
                 var actions = cell.ContextActions.Select(a => a.Text).ToList();
-                text.AppendLine($"{indent}  #{i} {row.ToString().Trim().TrimEnd('|').Trim()}" + (actions.Count > 0 ? $" (actions: {string.Join(", ", actions)})" : ""));
+                text.AppendLine($"{indent}  #{i} {Regex.Replace(row.ToString(), @"[\s|]+$", "").Trim()}" + (actions.Count > 0 ? $" (actions: {string.Join(", ", actions)})" : ""));
             }
         }
 
