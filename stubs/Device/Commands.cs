@@ -29,7 +29,8 @@ namespace Evbelio.Phone
             string Arg(int i) => words.Length > i ? words[i] : "";
             string Rest(int i) => string.Join(" ", words.Skip(i));
 
-            if (command != "idle")
+            // Letting time pass, and what the phone does by itself, are no touch of the user's
+            if (!new[] { "wait", "idle", "job", "quit" }.Contains(command))
                 Activity.OnUserInteraction();
 
             if ((Alerts.Count > 0 || ActionSheets.Count > 0) && !new[] { "answer", "wait", "job", "idle", "quit" }.Contains(command))

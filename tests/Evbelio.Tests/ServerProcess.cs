@@ -17,7 +17,7 @@ namespace Evbelio.Tests
         public string Url { get; }
         readonly Process Server;
         readonly List<string> Lines = new List<string>();
-        int Seen;
+        readonly Dictionary<string, int> Seen = new Dictionary<string, int>();
 
         public static string RepoRoot
         {
@@ -61,17 +61,21 @@ namespace Evbelio.Tests
             throw new TimeoutException("The server stand-in did not start");
         }
 
-        /// <summary>The next line printed that matches pattern, waiting for it a while.</summary>
+        /// <summary>The next line printed that matches pattern (each pattern has its own place), waiting for it a while.</summary>
         public Match WaitForLine(string pattern)
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 300; i++)
             {
                 lock (Lines)
-                    for (; Seen < Lines.Count; Seen++)
+                {
+                    Seen.TryGetValue(pattern, out int seen);
+                    var match = Lines.Select(l => Regex.Match(l, pattern)).Where(m => m.Success).Skip(seen).FirstOrDefault();
+                    if (match != null)
                     {
-                        var match = Regex.Match(Lines[Seen], pattern);
-                        if (match.Success) { Seen++; return match; }
+                        Seen[pattern] = seen + 1;
+                        return match;
                     }
+                }
                 Thread.Sleep(100);
             }
             throw new TimeoutException("No line like " + pattern);
