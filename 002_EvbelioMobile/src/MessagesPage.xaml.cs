@@ -109,7 +109,15 @@ namespace Evbelio.Mobile
                 var pulled = await DependencyService.Get<IDataPuller>().PullServerData(new CancellationTokenSource());
 
                 // The pull brings received letter rolls; the sent list is read again for what was sent and read since.
-                MergeItems(BindMessagesViewModel.IsModeReceiving ? pulled : await DataPuller.DataPuller.PullDBLocal(false));
+                if (BindMessagesViewModel.IsModeReceiving)
+                {
+                    MergeItems(pulled);
+                }
+                else
+                {
+                    items.Clear();
+                    MergeItems(await DataPuller.DataPuller.PullDBLocal(false));
+                }
                 StatusQueue.AddMessage(MessagesPageStrings.ServerCommunicationCompleted);
             }
             catch
