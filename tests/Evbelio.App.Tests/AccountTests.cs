@@ -111,6 +111,7 @@ namespace Evbelio.App.Tests
         public void MainPasswordChangeIsStoredForTheScreenLockFill()
         {
             var phone = F.SignUp("Ann Password", F.NewNumber());
+            PhoneFeatureTests.AddSubUser(PhoneFeatureTests.OpenSubUsers(phone), "Carl Shared", 2);
             phone.Do("menu");
             phone.Do("tap btnHeaderButton");
             phone.Do("type entryPasswordExisting Passw0rd!");
@@ -120,12 +121,18 @@ namespace Evbelio.App.Tests
             phone.Do("answer Ok");
 
             phone = phone.Restart(F.Server.Url);
+            phone.Do("choose pickerUser 0");
+            Assert.Contains("[phone asks] confirm the screen lock", phone.Do("focus entryPassword"));
+            Assert.Contains("\"************\"", phone.Do("unlock"));
+            Assert.Contains("(MessagesPage)", phone.Do("tap btnLogin"));
+
+            // The new main password was shared again with the sub user
+            phone = phone.Restart(F.Server.Url);
             using (phone)
             {
-                phone.Do("choose pickerUser 0");
-                Assert.Contains("[phone asks] confirm the screen lock", phone.Do("focus entryPassword"));
-                Assert.Contains("\"************\"", phone.Do("unlock"));
-                Assert.Contains("(MessagesPage)", phone.Do("tap btnLogin"));
+                phone.Do("choose pickerUser 1");
+                phone.Do("type entryPassword Temp0rary!");
+                Assert.Contains("(ProfileSubUserPage)", phone.Do("tap btnLogin"));
             }
         }
 

@@ -38,7 +38,7 @@ namespace Evbelio.App.Tests
             Assert.Contains("[entry entryRecipients] \"15557770011\"", phone.Do("row MainList 0"));
         }
 
-        static void AddSubUser(PhoneProcess phone, string name, int type)
+        internal static void AddSubUser(PhoneProcess phone, string name, int type)
         {
             phone.Do("tap Add");
             phone.Do("type entryName " + name);
@@ -47,7 +47,7 @@ namespace Evbelio.App.Tests
             phone.Do("tap btnSave");
         }
 
-        static PhoneProcess OpenSubUsers(PhoneProcess phone)
+        internal static PhoneProcess OpenSubUsers(PhoneProcess phone)
         {
             phone.Do("menu 4");
             phone.Do("toggle swtEnableSubUsers");
