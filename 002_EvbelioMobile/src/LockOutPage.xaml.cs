@@ -1,7 +1,6 @@
 using System;
-using Evbelio.Mobile.BioMetrics;
 using Evbelio.Mobile.Constants;
-using Evbelio.Mobile.EvbelioSettings;
+using Evbelio.Mobile.Login;
 using Evbelio.Mobile.Profile;
 using Evbelio.Mobile.TimeOut;
 using Xamarin.Forms;
@@ -15,22 +14,8 @@ namespace Evbelio.Mobile
         public LockOutPage()
         {
             InitializeComponent();
-            entryPassword.Focused += EntryPassword_Focused;
+            entryPassword.Focused += LoginPage.FillPasswordFromBioMetrics;
             btnUnlock.Clicked += BtnUnlock_Clicked;
-        }
-
-        private async void EntryPassword_Focused(object sender, FocusEventArgs e)
-        {
-            if (OpenSettings.MultiUseSettings?.BioMetricsEnabled == true)
-            {
-                BiometricsStore pass = null;
-                try
-                {
-                    pass = await DependencyService.Get<IBioMetrics>().GetPassword();
-                }
-                catch { }
-                entryPassword.Text = pass != null ? pass.Password : "";
-            }
         }
 
         private async void BtnUnlock_Clicked(object sender, EventArgs e)

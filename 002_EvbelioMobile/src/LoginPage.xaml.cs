@@ -29,11 +29,14 @@ namespace Evbelio.Mobile.Login
                 SubUsers.ForEach(s => pickerUser.Items.Add(s.DisplayNameFromProfile));
             }
 
-            entryPassword.Focused += EntryPassword_Focused;
+            entryPassword.Focused += FillPasswordFromBioMetrics;
             btnLogin.Clicked += BtnLogin_Clicked;
         }
 
-        private async void EntryPassword_Focused(object sender, FocusEventArgs e)
+        /// <summary>
+        /// A focused password entry gets the password stored behind the screen lock, when the user chose so.
+        /// </summary>
+        internal static async void FillPasswordFromBioMetrics(object sender, FocusEventArgs e)
         {
             if (OpenSettings.MultiUseSettings?.BioMetricsEnabled == true)
             {
@@ -43,7 +46,7 @@ namespace Evbelio.Mobile.Login
                     pass = await DependencyService.Get<IBioMetrics>().GetPassword();
                 }
                 catch { }
-                entryPassword.Text = pass != null ? pass.Password : "";
+                ((Entry)sender).Text = pass != null ? pass.Password : "";
             }
         }
 
