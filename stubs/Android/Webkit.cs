@@ -72,16 +72,24 @@ namespace Android.Webkit
             Url = url;
             Task.Run(async () =>
             {
-                string html;
-                try { using (var http = new HttpClient()) html = await http.GetStringAsync(url); }
-                catch (Exception e) { html = "Web page not available: " + e.Message; }
+                string html = await Fetch(url);
                 Phone.Post(() =>
                 {
-                    PageText = Regex.Replace(Regex.Replace(html, "<[^>]+>", " "), @"\s+", " ").Trim();
+                    PageText = TextOf(html);
                     Client.OnPageFinished(this, url);
                 });
             });
         }
+
+        /// <summary>The page at url, or a line saying it is not available.</summary>
+        public static async Task<string> Fetch(string url)
+        {
+            try { using (var http = new HttpClient()) return await http.GetStringAsync(url); }
+            catch (Exception e) { return "Web page not available: " + e.Message; }
+        }
+
+        /// <summary>A page's text as the phone shows it: without markup, spaces folded.</summary>
+        public static string TextOf(string html) => Regex.Replace(Regex.Replace(html ?? "", "<[^>]+>", " "), @"\s+", " ").Trim();
 
         public void EvaluateJavascript(string script, IValueCallback resultCallback)
         {

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -298,9 +297,7 @@ namespace Evbelio.Phone
                 case UrlWebViewSource url:
                     Task.Run(async () =>
                     {
-                        string page;
-                        try { using (var http = new HttpClient()) page = await http.GetStringAsync(url.Url); }
-                        catch (Exception e) { page = "Web page not available: " + e.Message; }
+                        string page = await Android.Webkit.WebView.Fetch(url.Url);
                         Android.Host.Phone.Post(() => Loaded(web, source, url.Url, page));
                     });
                     break;
@@ -310,7 +307,7 @@ namespace Evbelio.Phone
 
         void Loaded(Xamarin.Forms.WebView web, WebViewSource source, string url, string html)
         {
-            WebPages[web] = (source, Regex.Replace(Regex.Replace(html ?? "", "<[^>]+>", " "), @"\s+", " ").Trim());
+            WebPages[web] = (source, Android.Webkit.WebView.TextOf(html));
             web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success));
         }
 
