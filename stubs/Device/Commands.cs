@@ -216,12 +216,17 @@ namespace Evbelio.Phone
                 AddEvent("[phone] no page on the screen defines invokeCSharpAction");
         }
 
+        Android.App.Job.JobService RunningJob;
+
+        /// <summary>The scheduled job has started and not yet called JobFinished.</summary>
+        public bool IsJobRunning => RunningJob?.IsFinished == false;
+
         /// <summary>The job the app scheduled, run now as Android's job scheduler would.</summary>
         public void RunJob()
         {
             var job = Android.Host.Phone.ScheduledJob ?? throw new InvalidOperationException("no job is scheduled");
-            var service = (Android.App.Job.JobService)Activator.CreateInstance(job.Service.Class.Type);
-            service.OnStartJob(new Android.App.Job.JobParameters { JobId = job.Id });
+            RunningJob = (Android.App.Job.JobService)Activator.CreateInstance(job.Service.Class.Type);
+            RunningJob.OnStartJob(new Android.App.Job.JobParameters { JobId = job.Id });
         }
 
         /// <summary>Any page of the app by its type name, shown as a link would show it.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the phone: its main (UI) thread. Work posted by the app runs here one piece at a
-// time; when the app has settled (nothing to run for a moment and no HTTP request under way) the
+// time; when the app has settled (nothing to run for a moment, no HTTP request or job under way) the
 // screen is shown and the next command is read.
 using System;
 using System.Collections.Generic;
@@ -38,7 +38,7 @@ namespace Evbelio.Phone
                     Screen.Update();
                     LastWork = DateTime.UtcNow;
                 }
-                else if (CommandRunning && HttpWatch.InFlight == 0 && DateTime.UtcNow >= Screen.WaitUntil
+                else if (CommandRunning && HttpWatch.InFlight == 0 && !Screen.IsJobRunning && DateTime.UtcNow >= Screen.WaitUntil
                     && (DateTime.UtcNow - LastWork).TotalMilliseconds >= SettleMilliseconds)
                 {
                     if (Screen.Quitting)
