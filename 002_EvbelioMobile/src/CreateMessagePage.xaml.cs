@@ -82,7 +82,7 @@ namespace Evbelio.Mobile
         /// </summary>
         private async Task InviteNumbers(List<string> numbers)
         {
-            var contacts = numbers.Select(n => new EvbelioContacts { PhoneNumber = n }).ToList();
+            var contacts = numbers.Select(n => new EvbelioContacts { PhoneNumber = n, CompoundName = n }).ToList();
             var answered = new TaskCompletionSource<bool>();
 
             InviteProcessCompleted = async (invite) =>

@@ -14,7 +14,8 @@ namespace Evbelio.Mobile
         public LockOutPage()
         {
             InitializeComponent();
-            entryPassword.Focused += LoginPage.FillPasswordFromBioMetrics;
+            // The stored password is the main user's
+            entryPassword.Focused += (s, e) => { if (!OpenProfile.IsSubUserDelegateLogin) LoginPage.FillPasswordFromBioMetrics(s, e); };
             btnUnlock.Clicked += BtnUnlock_Clicked;
         }
 

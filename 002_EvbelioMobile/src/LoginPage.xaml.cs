@@ -29,7 +29,8 @@ namespace Evbelio.Mobile.Login
                 SubUsers.ForEach(s => pickerUser.Items.Add(s.DisplayNameFromProfile));
             }
 
-            entryPassword.Focused += FillPasswordFromBioMetrics;
+            // The stored password is the main user's
+            entryPassword.Focused += (s, e) => { if (pickerUser.SelectedIndex == 0) FillPasswordFromBioMetrics(s, e); };
             btnLogin.Clicked += BtnLogin_Clicked;
         }
 

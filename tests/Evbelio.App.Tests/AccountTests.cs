@@ -131,6 +131,7 @@ namespace Evbelio.App.Tests
             using (phone)
             {
                 phone.Do("choose pickerUser 1");
+                Assert.DoesNotContain("confirm the screen lock", phone.Do("focus entryPassword"));
                 phone.Do("type entryPassword Temp0rary!");
                 Assert.Contains("(ProfileSubUserPage)", phone.Do("tap btnLogin"));
             }

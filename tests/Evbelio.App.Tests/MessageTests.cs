@@ -160,8 +160,10 @@ namespace Evbelio.App.Tests
         [Fact]
         public void MessageNotAcceptedIsSentAgainOnRefresh()
         {
+            string carolNumber = F.NewNumber();
+            using var carol = F.SignUp("Carol Mail", carolNumber);
             F.Way.Refuse = path => path.EndsWith("/WriteMessage");
-            AppFixture.Send(F.Ann, F.BobNumber, "Held back", "Later");
+            AppFixture.Send(F.Ann, F.BobNumber + ", " + carolNumber, "Held back", "Later");
             F.Bob.Do("refresh MessagesListView");
             F.Bob.Until("Update completed");
             Assert.DoesNotContain("Held back", F.Bob.Screen);
@@ -169,7 +171,10 @@ namespace Evbelio.App.Tests
             F.Way.Refuse = path => false;
             F.Ann.Do("refresh MessagesListView");
             F.Ann.Until("Update completed");
-            F.Refresh(F.Bob, "Held back");
+
+            // Each waiting copy goes to its own recipient only
+            foreach (var phone in new[] { F.Bob, carol })
+                Assert.Single(F.Refresh(phone, "Held back").Split('\n'), line => line.Contains("Held back"));
         }
 
         [Fact]

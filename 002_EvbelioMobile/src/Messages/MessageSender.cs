@@ -45,6 +45,9 @@ namespace Evbelio.Mobile.Messages
                 {
                     Envelope env = await Task.Run(() => DeserializeObject<Envelope>(sentMsg.EvbelioMsg));
 
+                    // Each waiting row is one recipient's copy
+                    env.Recipients = env.Recipients.Where(r => r.Ids.EvbelioNumber == sentMsg.EvbelioRecipientId).ToList();
+
                     string letterNonce = env.EnclosedLetterRoll.EnclosedLetter[env.EnclosedLetterRoll.
                         EnclosedLetterLargestIndex()].InternalLetter.LetterIdBase64;
 

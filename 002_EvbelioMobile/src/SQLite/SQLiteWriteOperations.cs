@@ -197,6 +197,8 @@ namespace Evbelio.Mobile.SQLite
         {
             try
             {
+                contacts.ForEach(c => c.DateTimeInvited = DateTime.UtcNow);
+
                 //Exlude contacts that have already been invited
                 var InvitedContacts = await SQLiteConnection.SQLiteDatabase.Table<EvbelioContacts>().ToListAsync();
                 var ContactsNotInvited = contacts.Except(InvitedContacts, new CompareContactItem());
