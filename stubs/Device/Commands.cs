@@ -29,8 +29,8 @@ namespace Evbelio.Phone
             string Arg(int i) => words.Length > i ? words[i] : "";
             string Rest(int i) => string.Join(" ", words.Skip(i));
 
-            // Letting time pass, and what the phone does by itself, are no touch of the user's
-            if (!new[] { "wait", "idle", "job", "quit" }.Contains(command))
+            // Letting time pass, coming back to the app, and what the phone does by itself, are no touch of the user's
+            if (!new[] { "wait", "idle", "job", "resume", "quit" }.Contains(command))
                 Activity.OnUserInteraction();
 
             if ((Alerts.Count > 0 || ActionSheets.Count > 0) && !new[] { "answer", "wait", "job", "idle", "quit" }.Contains(command))
@@ -107,9 +107,9 @@ namespace Evbelio.Phone
         static T Enabled<T>(T element) where T : VisualElement =>
             element.IsEnabled ? element : throw new InvalidOperationException($"{element.StyleId ?? element.GetType().Name} is disabled");
 
-        static void Focus(VisualElement element)
+        void Focus(VisualElement element)
         {
-            foreach (var focused in Descendants(Application.Current.MainPage).OfType<VisualElement>().Where(e => e.IsFocused && e != element))
+            foreach (var focused in RenderedPages.SelectMany(p => Descendants((p as ContentPage)?.Content)).OfType<VisualElement>().Where(e => e.IsFocused))
                 focused.SetValue(VisualElement.IsFocusedPropertyKey, false);
             element.SetValue(VisualElement.IsFocusedPropertyKey, true);
         }
@@ -211,7 +211,8 @@ namespace Evbelio.Phone
 
         void Script(string data)
         {
-            var web = Renderers.Values.Select(r => r.GetType().GetProperty("Control").GetValue(r)).OfType<Android.Webkit.WebView>().LastOrDefault();
+            var web = Descendants((CurrentPage as ContentPage)?.Content).Where(Renderers.ContainsKey).Select(v => Renderers[v])
+                .Select(r => r.GetType().GetProperty("Control").GetValue(r)).OfType<Android.Webkit.WebView>().LastOrDefault();
             if (web == null || !web.CallFunction("invokeCSharpAction", data))
                 AddEvent("[phone] no page on the screen defines invokeCSharpAction");
         }

@@ -52,6 +52,9 @@ namespace Evbelio.Phone
                 yield return p;
         }
 
+        /// <summary>The pages Android renders: the shown ones, and those under and in each modal page.</summary>
+        IEnumerable<Page> RenderedPages => Shown(App.MainPage).Concat(App.NavigationProxy.ModalStack.SelectMany(Shown));
+
         /// <summary>What Android's platform does after each piece of work: enable the pages, send Appearing and Disappearing.</summary>
         public void Update()
         {
@@ -65,7 +68,7 @@ namespace Evbelio.Phone
             }
 
             // Pages under a modal page are rendered too: their web views load and their renderers are made.
-            foreach (var page in Shown(App.MainPage).Concat(App.NavigationProxy.ModalStack.SelectMany(Shown)).ToList())
+            foreach (var page in RenderedPages.ToList())
             {
                 if (!page.IsPlatformEnabled)
                     page.IsPlatformEnabled = true;
@@ -146,6 +149,9 @@ namespace Evbelio.Phone
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (ReferenceEquals(field.GetValue(page), element))
                         return field.Name;
+            // A button with neither name nor text: its position among the page's buttons
+            if (element is Button button && string.IsNullOrEmpty(TextOf(button)))
+                return "#" + Descendants((page as ContentPage)?.Content).OfType<Button>().ToList().IndexOf(button);
             return "";
         }
 
