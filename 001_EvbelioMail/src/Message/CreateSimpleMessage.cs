@@ -57,6 +57,7 @@ namespace Evbelio.Mail.Message
             var letter = new SignedLetter() { InternalLetter = new Letter() };
             letter.InternalLetter.GenerateLetterId();
             letter.InternalLetter.Sender = Env.Sender;
+            letter.InternalLetter.Recipients = Env.Recipients;
             letter.InternalLetter.Subject = Subject;
             letter.InternalLetter.Body = Body;
             letter.InternalLetter.Files = SomeFiles;
