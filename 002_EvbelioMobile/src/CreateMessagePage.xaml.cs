@@ -72,7 +72,15 @@ namespace Evbelio.Mobile
 
             if (profiles.Count > 0)
             {
-                await DependencyService.Get<IMessageSender>().SendMessage(JsonConvert.SerializeObject(profiles), Attachments, entrySubject.Text, editorBody.Text, new CancellationTokenSource());
+                try
+                {
+                    await DependencyService.Get<IMessageSender>().SendMessage(JsonConvert.SerializeObject(profiles), Attachments, entrySubject.Text, editorBody.Text, new CancellationTokenSource());
+                }
+                catch
+                {
+                    await DisplayAlert(Title, CreateMessagePageStrings.UnableToSendUnknownError, "Ok");
+                    return;
+                }
             }
             await Navigation.PopModalAsync();
         }

@@ -11,8 +11,8 @@ namespace Evbelio.Mobile
 
         string GetLocalStoragePathToFile(string filename);
 
-        void SaveBinaryFile(string filename, Stream stream);
-        void SaveBinaryFileWithPath(string Path, Stream stream);
+        Task SaveBinaryFile(string filename, Stream stream);
+        Task SaveBinaryFileWithPath(string Path, Stream stream);
 
         Task<string> CreateDirectory(string directory);
     }

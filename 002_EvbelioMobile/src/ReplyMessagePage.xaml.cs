@@ -55,7 +55,15 @@ namespace Evbelio.Mobile
                 await DisplayAlert(Title, ReplyMessagePageStrings.NotAllReplyRecipientsFound, "Ok");
             }
 
-            await DependencyService.Get<IMessageSender>().ReplyMessage(JsonConvert.SerializeObject(profiles), Attachments, entrySubject.Text, editorBody.Text, ParentPage.OpenedItem.MsgId, new CancellationTokenSource());
+            try
+            {
+                await DependencyService.Get<IMessageSender>().ReplyMessage(JsonConvert.SerializeObject(profiles), Attachments, entrySubject.Text, editorBody.Text, ParentPage.OpenedItem.MsgId, new CancellationTokenSource());
+            }
+            catch
+            {
+                await DisplayAlert(Title, CreateMessagePageStrings.UnableToSendUnknownError, "Ok");
+                return;
+            }
             await Navigation.PopModalAsync();
         }
     }

@@ -19,7 +19,7 @@ namespace Evbelio.Mobile.Droid
             }
             catch
             {
-                //ignore
+                throw;
             }
         }
 
@@ -33,7 +33,7 @@ namespace Evbelio.Mobile.Droid
             }
             catch
             {
-                //ignore
+                throw;
             }
         }
 

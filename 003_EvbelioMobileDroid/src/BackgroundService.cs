@@ -26,6 +26,7 @@ namespace Evbelio.Mobile.Droid
 
             Task.Run(() =>
             {
+                bool NeedsReschedule = true;
                 try
                 {
                     var pull = new AndroidDataPuller();
@@ -41,6 +42,7 @@ namespace Evbelio.Mobile.Droid
                             }, "");
                         });
                     }
+                    NeedsReschedule = false;
                 }
                 catch(Exception ex)
                 {
@@ -48,7 +50,7 @@ namespace Evbelio.Mobile.Droid
                 }
                 finally
                 {
-                    JobFinished(jobParams, true);
+                    JobFinished(jobParams, NeedsReschedule);
                 }
             });
 

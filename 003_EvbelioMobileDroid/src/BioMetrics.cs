@@ -78,6 +78,11 @@ namespace Evbelio.Mobile.Droid
 
                 IsUserAuthenticatedForSetup = new Action<bool>(b =>
                 {
+                    if (!b)
+                    {
+                        taskCompletionSource.SetResult(new BiometricsStore { Success = false, ErrorMessage = "", Password = "" });
+                        return;
+                    }
                     try
                     {
                         AndroidSharedPrefStorageHelper store = KeyStoreHelper.Encrypt(password);

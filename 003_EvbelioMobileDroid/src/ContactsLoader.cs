@@ -85,7 +85,6 @@ namespace Evbelio.Mobile.Droid
 
         private void FillContacts()
         {
-            this.LoadInBackground();
             base.StartLoading();
         }
 
@@ -128,11 +127,11 @@ namespace Evbelio.Mobile.Droid
                         });
                     }
                     while (cursor.MoveToNext());
+                }
 
-                    if (!cursor.IsClosed)
-                    {
-                        cursor.Close();
-                    }
+                if (!cursor.IsClosed)
+                {
+                    cursor.Close();
                 }
             });
 

@@ -22,13 +22,13 @@ namespace Evbelio.Mobile.Droid
             return Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), filename);
         }
 
-        public void SaveBinaryFile(string filename, System.IO.Stream stream)
+        public async Task SaveBinaryFile(string filename, System.IO.Stream stream)
         {
             string SavePath = GetLocalStoragePathToFile(filename);
-            SaveBinaryFileWithPath(SavePath, stream);
+            await SaveBinaryFileWithPath(SavePath, stream);
         }
 
-        public async void SaveBinaryFileWithPath(string Path, System.IO.Stream stream)
+        public async Task SaveBinaryFileWithPath(string Path, System.IO.Stream stream)
         {
             if (File.Exists(Path))
             {

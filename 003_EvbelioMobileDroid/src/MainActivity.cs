@@ -105,6 +105,7 @@ namespace Evbelio.Mobile.Droid
 
                 long FileSize = returnCursor.GetLong(sizeIndex);
                 string FileName = returnCursor.GetString(nameIndex);
+                returnCursor.Close();
 
                 AttachmentStore StorageObj = new AttachmentStore()
                 {
@@ -127,7 +128,7 @@ namespace Evbelio.Mobile.Droid
 
 			if (requestCode == ContactLoaderSetupId)
 			{
-				if (grantResults[0] == Android.Content.PM.Permission.Granted)
+				if (grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted)
 				{
 					ContactsLoaderInstance?.IsContactsListAvailable?.Invoke(true);
                 }

@@ -54,7 +54,7 @@ namespace Evbelio.Phone
                 case "answer": Answer(Rest(1)); break;
                 case "file": ActivityResult(Result.Ok, Rest(1)); break;
                 case "folder": Directory.CreateDirectory(Rest(1)); ActivityResult(Result.Ok, Rest(1)); break;
-                case "cancel": ActivityResult(Result.Canceled, null); break;
+                case "cancel": if (Android.Host.Phone.PendingPermission != null) Permissions(null); else ActivityResult(Result.Canceled, null); break;
                 case "unlock": ActivityResult(Result.Ok, null); break;
                 case "allow": Permissions(true); break;
                 case "deny": Permissions(false); break;
@@ -199,14 +199,16 @@ namespace Evbelio.Phone
             Activity.PerformActivityResult(pending.RequestCode, result, data);
         }
 
-        void Permissions(bool allow)
+        /// <summary>Allows or denies what the app asked; null interrupts the request, which Android answers with empty arrays.</summary>
+        void Permissions(bool? allow)
         {
             var pending = Android.Host.Phone.PendingPermission ?? throw new InvalidOperationException("the app has asked for no permission");
             Android.Host.Phone.PendingPermission = null;
-            if (allow)
+            if (allow == true)
                 Android.Host.Phone.Grant(pending.Permissions);
-            Activity.OnRequestPermissionsResult(pending.RequestCode, pending.Permissions,
-                pending.Permissions.Select(_ => allow ? Permission.Granted : Permission.Denied).ToArray());
+            var asked = allow == null ? new string[0] : pending.Permissions;
+            Activity.OnRequestPermissionsResult(pending.RequestCode, asked,
+                asked.Select(_ => allow == true ? Permission.Granted : Permission.Denied).ToArray());
         }
 
         void Script(string data)

@@ -123,7 +123,7 @@ namespace Evbelio.Phone
             if (pending != null)
                 text.AppendLine($"[phone asks] {Describe(pending.Value.Intent)}: answer with file PATH, folder PATH, unlock or cancel");
             if (Android.Host.Phone.PendingPermission != null)
-                text.AppendLine($"[phone asks] permission {string.Join(", ", Android.Host.Phone.PendingPermission.Value.Permissions)}: allow or deny");
+                text.AppendLine($"[phone asks] permission {string.Join(", ", Android.Host.Phone.PendingPermission.Value.Permissions)}: allow, deny or cancel");
             foreach (var sheet in ActionSheets)
                 text.AppendLine($"[action sheet] {sheet.Title}: {string.Join(" | ", sheet.Buttons)} [{sheet.Cancel}]");
             foreach (var alert in Alerts)

@@ -117,6 +117,15 @@ namespace Evbelio.App.Tests
             phone.Do("type entryPasswordExisting Passw0rd!");
             phone.Do("type entryPasswordNew N3wPassw0rd!");
             Assert.Contains("[phone asks] confirm the screen lock", phone.Do("tap btnSetPassword"));
+            // Without the screen lock's confirmation the password is not kept for the fill
+            Assert.DoesNotContain("Your password has been changed", phone.Do("cancel"));
+            phone.Do("answer Ok");
+
+            phone.Do("menu");
+            phone.Do("tap btnHeaderButton");
+            phone.Do("type entryPasswordExisting N3wPassw0rd!");
+            phone.Do("type entryPasswordNew N3wPassw0rd!");
+            phone.Do("tap btnSetPassword");
             Assert.Contains("Your password has been changed", phone.Do("unlock"));
             phone.Do("answer Ok");
 

@@ -117,13 +117,18 @@ namespace Evbelio.App.Tests
         {
             var file = Path.Combine(F.Bob.DataFolder, "photo.txt");
             File.WriteAllText(file, "pixels");
+            var large = Path.Combine(F.Bob.DataFolder, "large.txt");
+            File.WriteAllText(large, new string('x', 4000000));
             F.Bob.Do("tap New");
             F.Bob.Do("type entryRecipients " + F.AnnNumber);
             F.Bob.Do("type entrySubject Files inside");
             F.Bob.Do("tap btnAttach");
             F.Bob.Do("file " + file);
+            F.Bob.Do("tap btnAttach");
+            F.Bob.Do("file " + large);
             F.Bob.Do("tap btnSend");
-            F.Refresh(F.Ann, "Files inside");
+            F.Ann.Do("refresh MessagesListView");
+            F.Ann.Until("Files inside", 60);
 
             F.Ann.Do("row MessagesListView 0");
             Assert.Contains("#0 [file.png] photo.txt | 6", F.Ann.Do("tap btnGetAttachments"));
@@ -136,7 +141,8 @@ namespace Evbelio.App.Tests
             F.Ann.Do("folder " + saved);
             var zip = Directory.GetFiles(saved, "Attachments*.zip").Single();
             using var archive = ZipFile.OpenRead(zip);
-            Assert.Equal("photo.txt", archive.Entries.Single().Name);
+            Assert.Equal(new[] { "large.txt", "photo.txt" }, archive.Entries.Select(e => e.Name).OrderBy(n => n));
+            Assert.Equal(4000000, archive.GetEntry("large.txt").Length);
         }
 
         [Fact]

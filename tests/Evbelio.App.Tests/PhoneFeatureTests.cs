@@ -19,6 +19,10 @@ namespace Evbelio.App.Tests
             using var phone = F.SignUp("Ann Contacts", F.NewNumber());
             File.WriteAllLines(Path.Combine(phone.DataFolder, "contacts.txt"), new[] { "Carol White;15557770011", "Dan Brown;15557770012" });
 
+            phone.Do("menu 3");
+            Assert.Contains("We need your permission to access Contacts", phone.Do("cancel"));
+            phone.Do("answer OK");
+            phone.Do("menu 1");
             Assert.Contains("[phone asks] permission android.permission.READ_CONTACTS", phone.Do("menu 3"));
             Assert.Contains("#1 Dan Brown | 15557770012", phone.Do("allow"));
             var found = phone.Do("type searchContacts carol");

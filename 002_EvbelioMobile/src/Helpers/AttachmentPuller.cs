@@ -112,7 +112,7 @@ namespace Evbelio.Mobile.Helpers
                 {
                     throw new ArgumentException("Invalid attachment file name", nameof(filename));
                 }
-                DependencyService.Get<IFileIO>().SaveBinaryFileWithPath(F, filecontents);
+                await DependencyService.Get<IFileIO>().SaveBinaryFileWithPath(F, filecontents);
             }
             return F;
         }
