@@ -105,7 +105,14 @@ namespace Evbelio.Mobile
 
         async void LoadFormData()
         {
-            AttachmentsListView.ItemsSource = items = await AttachmentPuller.PullLetterRollAttachmentInfo(FilterMessageId, BindingViewModel.IsReceivingMode);
+            try
+            {
+                AttachmentsListView.ItemsSource = items = await AttachmentPuller.PullLetterRollAttachmentInfo(FilterMessageId, BindingViewModel.IsReceivingMode);
+            }
+            catch
+            {
+                await DisplayAlert(Title, "Unable to retrieve attachment from message", "OK");
+            }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Evbelio.Mobile
             entryPassword.Focused += EntryPassword_Focused;
             //ADD TOOLBAR ITEMS
             toolbarModify = new ToolbarItem() { Text = "Modify" };
-            toolbarModify.Clicked += async (s, e) => { await ModifyProfile(entryPassword.Text, false); };
+            toolbarModify.Clicked += async (s, e) => { await ModifyProfile(entryPassword.Text, true); };
             ToolbarItems.Add(toolbarModify);
             LoadPageData();
         }
@@ -186,6 +186,11 @@ namespace Evbelio.Mobile
                     }
                     BindingViewModel.IsProcessingRequest = false;
                 };
+            }
+            else
+            {
+                BindingViewModel.IsProcessingRequest = false;
+                await Application.Current.MainPage.DisplayAlert(DisplayAlertTitle, requestProfleChange?.ErrorMessage ?? "Failed", "Ok");
             }
         }
     }

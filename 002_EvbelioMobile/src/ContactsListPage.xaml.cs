@@ -34,6 +34,10 @@ namespace Evbelio.Mobile
                 {
                     await FilterOutToInvitableOnly();
                 }
+                else
+                {
+                    LoadContactsAndEnableInviteControls();
+                }
             };
             ToolbarItems.Add(toolbarUpMenu);
 
@@ -54,7 +58,10 @@ namespace Evbelio.Mobile
                         });
                     }
                     catch { }
-                    MainList.ItemsSource = searchedList;
+                    if (searchContacts.Text?.ToLower() == compoundNameLower)
+                    {
+                        MainList.ItemsSource = searchedList;
+                    }
                 }
                 else
                 {
@@ -98,7 +105,12 @@ namespace Evbelio.Mobile
                     MainList.ItemsSource = evbelioContacts;
                 }
             }
-            catch { }
+            catch
+            {
+                contactsListViewModel.IsModeInvitation = false;
+                toolbarUpMenu.Text = "Invite";
+                await DisplayAlert(Title, "Unable to find contacts to invite", "OK");
+            }
         }
 
         private bool IsThereAnyoneToIvite(out List<EvbelioContacts> userSelectedContacts)
@@ -148,6 +160,7 @@ namespace Evbelio.Mobile
                 var currMode = contactsListViewModel.IsModeInvitation;
                 contactsListViewModel.IsModeInvitation = !currMode;
                 toolbarUpMenu.Text = contactsListViewModel.IsModeInvitation ? "Cancel" : "Invite";
+                LoadContactsAndEnableInviteControls();
                 waitScreen?.ShowCompletedAsync(1000);
             }
         }

@@ -52,7 +52,7 @@ namespace Evbelio.Mobile
 
         bool IsVerificationCodeValid(string VerificationCode)
         {
-            return VerificationCode?.Length.Equals(8) == true && int.TryParse(VerificationCode, out int i);
+            return VerificationCode?.Length.Equals(8) == true && int.TryParse(VerificationCode, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out int i);
         }
     }
 }

@@ -87,23 +87,31 @@ namespace Evbelio.App.Tests
         [Fact]
         public void ProfileChangeWithSmsCodeReachesOtherUsers()
         {
-            string annNumber = F.NewNumber();
+            string annNumber = F.NewNumber(), bobNumber = F.NewNumber();
             using var ann = F.SignUp("Ann Before", annNumber);
-            using var bob = F.SignUp("Bob Profile", F.NewNumber());
+            using var bob = F.SignUp("Bob Profile", bobNumber);
+            AppFixture.Send(bob, annNumber, "Before the change", "Hello");
 
             ann.Do("menu 0");
-            ann.Do("type entryName Ann After");
             ann.Do("type entryPassword Passw0rd!");
+            ann.Do("type entryPhone " + bobNumber);
+            Assert.Contains("[alert] Profile Change: A profile with this phone number is already registered", ann.Do("tap Modify"));
+            ann.Do("answer Ok");
+            Assert.DoesNotContain("[busy]", ann.Screen);
+
+            ann.Do("type entryPhone " + annNumber);
+            ann.Do("type entryName Ann After");
             ann.Do("tap Modify");
             ann.Do("type VerifyCodeEntry " + F.Server.SmsCode(annNumber));
             ann.Do("tap btnVerify");
             ann.Until("(MessagesPage)");
 
-            // Bob finds the new profile and its new keys: Ann can read what he sends
+            // Bob finds the new profile; Ann kept her keys, so she reads what he sent before and after
             AppFixture.Send(bob, annNumber, "After the change", "Hello");
             Assert.Contains("Ann After", bob.Do("menu 2"));
             ann.Do("refresh MessagesListView");
             ann.Until("After the change");
+            Assert.Contains("Before the change", ann.Screen);
             Assert.Contains("{Green}", ann.Screen);
         }
 

@@ -36,6 +36,10 @@ namespace Evbelio.App.Tests
             F.Server.WaitForLine("SMS to 15557770012: Ann Contacts invites you");
             phone.Until("(ContactsListPage)");
 
+            // Dan, invited just now, is left out of the next invitation and back in the list after it
+            Assert.DoesNotContain("Dan Brown", phone.Do("tap Invite"));
+            Assert.Contains("#1 Dan Brown", phone.Do("tap Cancel"));
+
             phone.Do("menu 1");
             phone.Do("tap New");
             phone.Do("tap btnContacts");

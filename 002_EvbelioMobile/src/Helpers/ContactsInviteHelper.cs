@@ -14,7 +14,7 @@ namespace Evbelio.Mobile.Helpers
         private const int MaxDaysPreventFromInviting = 2;
         public async Task<List<EvbelioContacts>> GetContactsWhoWeCanInvite(List<EvbelioContacts> evbelioContacts)
         {
-            new SQLiteWriteOperations().DeleteOldInviteRecords(MaxDaysPreventFromInviting);
+            await new SQLiteWriteOperations().DeleteOldInviteRecords(MaxDaysPreventFromInviting);
             var InvitedContacts = await SQLiteReadOperations.GetInvitedContacts();
 
             return evbelioContacts.Where(c => !InvitedContacts.Contains(c, new SQLiteWriteOperations.CompareContactItem())).ToList();
@@ -31,7 +31,7 @@ namespace Evbelio.Mobile.Helpers
                 .Where(r => { if(r == null) { return false; } return r.Success == false; } )
                 .Select(r => { return new EvbelioContacts() { PhoneNumber = r.UnsuccessfulResult.NormalizedPhoneNumber }; });
 
-            new SQLiteWriteOperations().InsertInviteRecords(evbelioContacts.Except(invitedContacts, new SQLiteWriteOperations.CompareContactItem()).ToList());
+            await new SQLiteWriteOperations().InsertInviteRecords(evbelioContacts.Except(invitedContacts, new SQLiteWriteOperations.CompareContactItem()).ToList());
 
             return invitedContacts.ToList();
         }

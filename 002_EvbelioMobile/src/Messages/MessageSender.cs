@@ -41,7 +41,7 @@ namespace Evbelio.Mobile.Messages
             {
                 var SentMessageQueue = await MessageSenderHelper.GetWaitingMessagesFromDB();
 
-                SentMessageQueue.ForEach(async sentMsg =>
+                await Task.WhenAll(SentMessageQueue.Select(async sentMsg =>
                 {
                     Envelope env = await Task.Run(() => DeserializeObject<Envelope>(sentMsg.EvbelioMsg));
 
@@ -58,7 +58,7 @@ namespace Evbelio.Mobile.Messages
                     catch { }
 
                     return;
-                });
+                }));
             }
             catch { }
         }

@@ -193,7 +193,7 @@ namespace Evbelio.Mobile.SQLite
         /// <summary>
         /// Insert invited IDs to table
         /// </summary>
-        public async void InsertInviteRecords(List<EvbelioContacts> contacts)
+        public async Task InsertInviteRecords(List<EvbelioContacts> contacts)
         {
             try
             {
@@ -207,13 +207,14 @@ namespace Evbelio.Mobile.SQLite
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
         /// <summary>
         /// Delete all records on or older than NumberOfDaysToKeep
         /// </summary>
-        public async void DeleteOldInviteRecords(int NumberOfDaysToKeep)
+        public async Task DeleteOldInviteRecords(int NumberOfDaysToKeep)
         {
             await SQLiteConnection.SQLiteDatabase.ExecuteAsync(CleanupOldInviteRecords(NumberOfDaysToKeep), DateTime.UtcNow.AddDays(-1 * NumberOfDaysToKeep));
         }
