@@ -127,6 +127,7 @@ namespace Evbelio.App.Tests
             F.Bob.Do("tap btnAttach");
             F.Bob.Do("file " + large);
             F.Bob.Do("tap btnSend");
+            F.Bob.Until("(MessagesPage)", 60);
             F.Ann.Do("refresh MessagesListView");
             F.Ann.Until("Files inside", 60);
 
