@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evbelio.Mobile.Attachments;
+using Evbelio.Mobile.Constants;
 using Evbelio.Mobile.Helpers;
 using Evbelio.Mobile.SubUsers;
 using Xamarin.Forms;
@@ -111,7 +112,7 @@ namespace Evbelio.Mobile
             }
             catch
             {
-                await DisplayAlert(Title, "Unable to retrieve attachment from message", "OK");
+                await DisplayAlert(Title, AttachmentPageStrings.CannotGetAttachementFromLetter, "OK");
             }
         }
     }
