@@ -12,7 +12,7 @@ namespace Evbelio.Mobile.Droid
             filesystemIntent.SetType("*/*");
             filesystemIntent.AddCategory(Android.Content.Intent.CategoryOpenable);
             filesystemIntent.SetAction(Android.Content.Intent.ActionGetContent);
-            ((Android.App.Activity)MainActivity.Instance).StartActivityForResult(Android.Content.Intent.CreateChooser(filesystemIntent, "Select Attachment"), MainActivity.PickAttachmentId);
+            MainActivity.Instance.StartActivityForResult(Android.Content.Intent.CreateChooser(filesystemIntent, "Select Attachment"), MainActivity.PickAttachmentId);
 
             MainActivity.Instance.PickAttachmentCompletionSource = new TaskCompletionSource<Evbelio.Mobile.Attachments.AttachmentStore>();
             return MainActivity.Instance.PickAttachmentCompletionSource.Task;
@@ -22,7 +22,7 @@ namespace Evbelio.Mobile.Droid
         {
             Android.Content.Intent filesystemIntent = new Android.Content.Intent(Android.Content.Intent.ActionOpenDocumentTree);
             MainActivity.Instance.AttachmentFullPath = Path;
-            ((Android.App.Activity)MainActivity.Instance).StartActivityForResult(filesystemIntent, MainActivity.PickDirectoryForAttachementId);
+            MainActivity.Instance.StartActivityForResult(filesystemIntent, MainActivity.PickDirectoryForAttachementId);
 
             MainActivity.Instance.PickAttachmentCompletionSource = new TaskCompletionSource<Evbelio.Mobile.Attachments.AttachmentStore>();
             return MainActivity.Instance.PickAttachmentCompletionSource.Task;

@@ -136,7 +136,7 @@ namespace Evbelio.Mobile.Droid
             var intent = keyguardManager.CreateConfirmDeviceCredentialIntent(null, null);
             if (intent != null)
             {
-                ((Activity)MainActivity.Instance).StartActivityForResult(intent, (IsForLogin) ? MainActivity.BioMetricsLoginScanId : MainActivity.BioMetricsSetupScanId);
+                MainActivity.Instance.StartActivityForResult(intent, (IsForLogin) ? MainActivity.BioMetricsLoginScanId : MainActivity.BioMetricsSetupScanId);
             }
         }
     }

@@ -69,16 +69,16 @@ namespace Evbelio.Mobile.Droid
         {
             if (ContextCompat.CheckSelfPermission(MainActivity.Instance, Android.Manifest.Permission.ReadContacts) != Android.Content.PM.Permission.Granted)
             {
-                if (ActivityCompat.ShouldShowRequestPermissionRationale((Android.App.Activity)MainActivity.Instance, Android.Manifest.Permission.ReadContacts))
+                if (ActivityCompat.ShouldShowRequestPermissionRationale(MainActivity.Instance, Android.Manifest.Permission.ReadContacts))
                 {
-                    Snackbar.Make(((Android.App.Activity)MainActivity.Instance).CurrentFocus, "We need your permission to access Contacts", Snackbar.LengthIndefinite).SetAction("OK", (v) =>
+                    Snackbar.Make(MainActivity.Instance.CurrentFocus, "We need your permission to access Contacts", Snackbar.LengthIndefinite).SetAction("OK", (v) =>
                     {
-                        ActivityCompat.RequestPermissions((Android.App.Activity)MainActivity.Instance, new string[] { Android.Manifest.Permission.ReadContacts }, MainActivity.ContactLoaderSetupId);
+                        ActivityCompat.RequestPermissions(MainActivity.Instance, new string[] { Android.Manifest.Permission.ReadContacts }, MainActivity.ContactLoaderSetupId);
                     }).Show();
                 }
                 else
                 {
-                    ActivityCompat.RequestPermissions((Android.App.Activity)MainActivity.Instance, new string[] { Android.Manifest.Permission.ReadContacts }, MainActivity.ContactLoaderSetupId);
+                    ActivityCompat.RequestPermissions(MainActivity.Instance, new string[] { Android.Manifest.Permission.ReadContacts }, MainActivity.ContactLoaderSetupId);
                 }
             }
         }

@@ -17,13 +17,13 @@ namespace Evbelio.Mobile
             MoreCommand = new Command<object>(async (e) =>
             {
                 var evbelioObj = ((MenuItem)e).CommandParameter;
-                await ((Page)this.MainParent).DisplayAlert("More Context Action", ((EvbelioMsgItem)evbelioObj).Subject + " more context action", "OK");
+                await this.MainParent.DisplayAlert("More Context Action", ((EvbelioMsgItem)evbelioObj).Subject + " more context action", "OK");
             });
 
             DeleteCommand = new Command<object>(async (e) =>
             {
                 var evbelioObj = ((MenuItem)e).CommandParameter;
-                await ((Page)this.MainParent).DisplayAlert("More Context Action", ((EvbelioMsgItem)evbelioObj).Subject + " more context action", "OK");
+                await this.MainParent.DisplayAlert("More Context Action", ((EvbelioMsgItem)evbelioObj).Subject + " more context action", "OK");
             });
         }
 

@@ -52,8 +52,8 @@ namespace Evbelio.Mobile.Helpers
                 DBLetterRoll = await SQLiteReadOperations.GetSentItemAsync(MessageId);
             }
             Attachment AttachmentFound =
-                                    ((LetterRoll)JsonConvert.DeserializeObject<Envelope>(DBLetterRoll.EvbelioMsg)
-                                .EnclosedLetterRoll).EnclosedLetter
+                                    JsonConvert.DeserializeObject<Envelope>(DBLetterRoll.EvbelioMsg)
+                                .EnclosedLetterRoll.EnclosedLetter
                                 .Where(l => l.InternalLetter.LetterIdBase64 == LetterRollMessageId)
                                 .SelectMany(r => { return r.InternalLetter.Files; })
                                 .Where<Attachment>(f => f.FileName == Filename).First();
@@ -77,8 +77,8 @@ namespace Evbelio.Mobile.Helpers
             {
                 DBLetterRoll = await SQLiteReadOperations.GetSentItemAsync(MessageId);
             }
-            var AttachmentAll = ((LetterRoll)JsonConvert.DeserializeObject<Envelope>(DBLetterRoll.EvbelioMsg)
-                                .EnclosedLetterRoll).EnclosedLetter
+            var AttachmentAll = JsonConvert.DeserializeObject<Envelope>(DBLetterRoll.EvbelioMsg)
+                                .EnclosedLetterRoll.EnclosedLetter
                                 .Where(f => f.InternalLetter.Files != null)
                                 .SelectMany(r => { return r.InternalLetter.Files; });
 

@@ -21,11 +21,11 @@ namespace Evbelio.Mobile.Helpers
             return await Task.Run(() =>
             {
                     var env       = JsonConvert.DeserializeObject<Envelope>(DBLetterRoll.EvbelioMsg);
-                    return ((LetterRoll)env.EnclosedLetterRoll).EnclosedLetter.Select((l, i) =>
+                    return env.EnclosedLetterRoll.EnclosedLetter.Select((l, i) =>
                     {
                             var Sender    = l.InternalLetter.Sender.UnverifiedFullName       ?? "";
                             var Recipient = l.InternalLetter.Recipients == null ? "" : string.Join(",", l.InternalLetter.Recipients?.Select(s => s.UnverifiedFullName ?? ""));
-                            var SigVerifiedRoll   = ((LetterRoll)env.EnclosedLetterRoll).VerifyAllLetterRollSignatures(i) ? IconSourceValidateSuccess : IconSourceValidateFailure;
+                            var SigVerifiedRoll   = env.EnclosedLetterRoll.VerifyAllLetterRollSignatures(i) ? IconSourceValidateSuccess : IconSourceValidateFailure;
                             var SigVerifiedLetter = l.VerifyLetterSignature() ? IconSourceValidateSuccess : IconSourceValidateFailure;
                
                                return new MessageSignaturesViewModel()

@@ -113,8 +113,8 @@ namespace Evbelio.Mobile.SQLite
                     EvbelioMsg = json,
                     EvbelioMsgPartial = GetPartialJsonFromEnvelope(json),
                     EvbelioMsgLength = json.Length,
-                    IsLetterRollValidated = ((LetterRoll)(env.EnclosedLetterRoll)).VerifyAllLetterRollSignatures(),
-                    IsLetterValidated = ((LetterRoll)(env.EnclosedLetterRoll)).VerifyAllLettersSignatures(),
+                    IsLetterRollValidated = env.EnclosedLetterRoll.VerifyAllLetterRollSignatures(),
+                    IsLetterValidated = env.EnclosedLetterRoll.VerifyAllLettersSignatures(),
                     DateEnvelopeSent = env.DateEnvelopeSent,
                     IsNew = true
                 };
@@ -160,7 +160,7 @@ namespace Evbelio.Mobile.SQLite
                 Convert.FromBase64String(JsonTransportEnvelopeObject.LetterId)));
 
             EncryptedLetterRoll letterRoll = new EncryptedLetterRoll();
-            ((LetterRoll)letterRoll).EnclosedLetter = letterRollProj;
+            letterRoll.EnclosedLetter = letterRollProj;
 
             Envelope NonCryptoEnvelope = new Envelope
             {
@@ -177,8 +177,8 @@ namespace Evbelio.Mobile.SQLite
             return new SQLiteWriteValidateHelper
             {
                 json = json,
-                IsLetterRollValid = ((LetterRoll)(NonCryptoEnvelope.EnclosedLetterRoll)).VerifyAllLetterRollSignatures(),
-                IsLetterValid = ((LetterRoll)(NonCryptoEnvelope.EnclosedLetterRoll)).VerifyAllLettersSignatures(),
+                IsLetterRollValid = NonCryptoEnvelope.EnclosedLetterRoll.VerifyAllLetterRollSignatures(),
+                IsLetterValid = NonCryptoEnvelope.EnclosedLetterRoll.VerifyAllLettersSignatures(),
                 DateEnvelopeSent = JsonTransportEnvelopeObject.DateEnvelopeSent ?? default(DateTime)
             };
         }

@@ -130,7 +130,7 @@ namespace Evbelio.ServiceClient.HeaderAuth
 
         private async Task<AuthenticationHeaderValue> GetHeaderValue<T>( T Package, string SigningSk, string EncryptSk )
         {
-            DataPackager<T> AuthPackage = new DataPackager<T>( new BasicIndividualProfile( ClientSender.ClientIndividual! ), new BasicIndividualProfile( (BasicIndividualProfile)ServerRecipient.ServerIndividual! ), Package );
+            DataPackager<T> AuthPackage = new DataPackager<T>( new BasicIndividualProfile( ClientSender.ClientIndividual! ), new BasicIndividualProfile( ServerRecipient.ServerIndividual! ), Package );
 
             SimpleTransportEnvelope Env = AuthPackage.CreateSystemSTE( SenderSigningSk: SigningSk, SenderCryptSk: EncryptSk );
 
