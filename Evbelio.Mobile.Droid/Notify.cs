@@ -28,7 +28,7 @@ namespace Evbelio.Mobile.Droid
                     .SetContentTitle(Title)
                     .SetContentText(Body)
                     .SetSmallIcon(Resource.Drawable.icon)
-                    .SetPriority(1)
+                    .SetPriority(NotificationCompat.PriorityHigh)
                     .SetChannelId(ncNewMessage?.Id)
                     .SetNumber(BadgeNumber) // sets number of messages in the notification countainer
                     .Build();
@@ -39,7 +39,7 @@ namespace Evbelio.Mobile.Droid
 
         private NotificationChannel CreateNotificationChannel()
         {
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 string channelName = MainActivity.Instance.GetString(Resource.String.ChannelNewMessageName);
                 NotificationImportance importance = NotificationImportance.High;

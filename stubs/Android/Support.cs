@@ -70,6 +70,8 @@ namespace Android.Support.V4.App
 
     public class NotificationCompat
     {
+        public const int PriorityHigh = 1;
+
         public class Builder
         {
             readonly Notification Notification = new Notification();
