@@ -99,15 +99,15 @@ namespace Evbelio.Mobile
         {
             if (IsModifyOnly) //Just changing name or phone
             {
-                PrivateProfile ret = JsonConvert.DeserializeObject<PrivateProfile>(OpenProfile.MultiUseProfile.GetJson());
-                ret.Profile.UnverifiedFullName = UnverifiedName;
-                ret.Profile.MobilePhoneNumber = NewPhone;
-                return ret;
+                PrivateProfile modifiedProfile = JsonConvert.DeserializeObject<PrivateProfile>(OpenProfile.MultiUseProfile.GetJson());
+                modifiedProfile.Profile.UnverifiedFullName = UnverifiedName;
+                modifiedProfile.Profile.MobilePhoneNumber = NewPhone;
+                return modifiedProfile;
             }
             //New keys
-            var ret2 = new NewProfile().GetNewBasicProfile(this.entryName.Text, this.entryPhone.Text);
-            ret2.Profile.Ids.EvbelioNumber = OpenProfile.MultiUseProfile.Profile.Ids.EvbelioNumber;
-            return ret2;
+            var newKeysProfile = new NewProfile().GetNewBasicProfile(this.entryName.Text, this.entryPhone.Text);
+            newKeysProfile.Profile.Ids.EvbelioNumber = OpenProfile.MultiUseProfile.Profile.Ids.EvbelioNumber;
+            return newKeysProfile;
         }
 
         private async Task<TransportProfileResult> AlterProfileAfterVerificationSuccess(string password, PrivateProfile newProfile)

@@ -19,19 +19,19 @@ namespace Evbelio.Mobile
         internal SubUserCreateViewModel BindSubUsersViewModel { get; set; }
         internal ObservableCollection<Profile.LoadSubUserPrivateProfile> SubUsers { get; set; } = new ObservableCollection<Profile.LoadSubUserPrivateProfile>();
 
-        private ToolbarItem toolbarModify;
+        private ToolbarItem toolbarAdd;
         private bool? isMainPassValid = null;
 
         public CreateSubUsersPage ()
 		{
 			InitializeComponent ();
 
-            toolbarModify = new ToolbarItem
+            toolbarAdd = new ToolbarItem
             {
                 Text = "Add"
             };
 
-            toolbarModify.Clicked += async (s, e) =>
+            toolbarAdd.Clicked += async (s, e) =>
             {
                 try
                 {
@@ -53,7 +53,7 @@ namespace Evbelio.Mobile
                 }
             };
             
-            ToolbarItems.Add(toolbarModify);
+            ToolbarItems.Add(toolbarAdd);
 
             swtEnableSubUsers.Toggled += SwtEnableSubUsers_Toggled;
             BindSubUsersViewModel = new SubUserCreateViewModel();
@@ -66,7 +66,7 @@ namespace Evbelio.Mobile
             SubUsersListView.ItemsSource = SubUsers;
 
             SubUsersListView.IsEnabled = BindSubUsersViewModel.IsSubUserModeEnabled;
-            toolbarModify.IsEnabled = BindSubUsersViewModel.IsSubUserModeEnabled;
+            toolbarAdd.IsEnabled = BindSubUsersViewModel.IsSubUserModeEnabled;
 
             entryPassword.Focused += EntryPassword_Focused;
 		}
@@ -95,7 +95,7 @@ namespace Evbelio.Mobile
 
 
             SubUsersListView.IsEnabled = BindSubUsersViewModel.IsSubUserModeEnabled;
-            toolbarModify.IsEnabled = BindSubUsersViewModel.IsSubUserModeEnabled;
+            toolbarAdd.IsEnabled = BindSubUsersViewModel.IsSubUserModeEnabled;
         }
 
         public async void OnEdit(object sender, EventArgs e)
@@ -105,18 +105,18 @@ namespace Evbelio.Mobile
                 if (isMainPasswordValid() == false)
                     return;
 
-                var mi = (sender as MenuItem)?.CommandParameter as Evbelio.Mobile.Profile.LoadSubUserPrivateProfile;
+                var selectedProfile = (sender as MenuItem)?.CommandParameter as Evbelio.Mobile.Profile.LoadSubUserPrivateProfile;
 
-                var profilePK = mi.SubUserCryptPkFromProfile;
+                var profilePK = selectedProfile.SubUserCryptPkFromProfile;
 
-                await Navigation.PushModalAsync(new CreateSubUserPage(this, entryPassword.Text ?? "", mi, true));
+                await Navigation.PushModalAsync(new CreateSubUserPage(this, entryPassword.Text ?? "", selectedProfile, true));
                 ProfileEditAction = (profile) => {
 
                     if (profile != null)
                     {
                         var modify = SubUsers.Where(s => s.SubUserCryptPkFromProfile == profilePK).FirstOrDefault();
 
-                        var index = SubUsers.IndexOf(mi);
+                        var index = SubUsers.IndexOf(selectedProfile);
 
                         SubUsers.RemoveAt(index);
                         SubUsers.Insert(index, profile);
@@ -140,9 +140,9 @@ namespace Evbelio.Mobile
                     return;
                 }
 
-                var mi = (sender as MenuItem)?.CommandParameter as Evbelio.Mobile.Profile.LoadSubUserPrivateProfile;
-                Evbelio.Mobile.Profile.SubUserProfileManager.DeleteProfile(mi.SubUserCryptPkFromProfile);
-                SubUsers.Remove(mi);
+                var selectedProfile = (sender as MenuItem)?.CommandParameter as Evbelio.Mobile.Profile.LoadSubUserPrivateProfile;
+                Evbelio.Mobile.Profile.SubUserProfileManager.DeleteProfile(selectedProfile.SubUserCryptPkFromProfile);
+                SubUsers.Remove(selectedProfile);
 
 
             }

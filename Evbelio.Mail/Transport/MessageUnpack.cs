@@ -69,10 +69,10 @@ namespace Evbelio.Mail.Transport
         LetterRoll GetLetterRollFromMessage(SimpleTransportEnvelope JsonTransportEnvelopeObject, string RecipientCryptSK)
         {
 
-            var i = JsonConvert.DeserializeObject<List<SignedLetter>>(Crypt.Decrypt(JsonTransportEnvelopeObject.EnclosedEncryptedLetterRoll,
+            var SignedLetters = JsonConvert.DeserializeObject<List<SignedLetter>>(Crypt.Decrypt(JsonTransportEnvelopeObject.EnclosedEncryptedLetterRoll,
                                 SharedSecret.GetSecret(Convert.FromBase64String(RecipientCryptSK), Convert.FromBase64String(JsonTransportEnvelopeObject.Sender.Ids.PublicEncryptionKeyBase64)), Convert.FromBase64String(JsonTransportEnvelopeObject.LetterId)));
 
-            return new LetterRoll() { EnclosedLetter = i }; ;
+            return new LetterRoll() { EnclosedLetter = SignedLetters };
         }
 
     }

@@ -103,18 +103,18 @@ namespace Evbelio.Mobile.Helpers
 
         private static async Task<string> SaveAttachmentLocally(string temporaryDirectory, string filename, System.IO.Stream filecontents)
         {
-            var D = await DependencyService.Get<IFileIO>().CreateDirectory(temporaryDirectory);
-            var F = System.IO.Path.Combine(D, System.IO.Path.GetFileName(filename));
-            if (D.Length > 0)
+            var localDirectory = await DependencyService.Get<IFileIO>().CreateDirectory(temporaryDirectory);
+            var localFilePath = System.IO.Path.Combine(localDirectory, System.IO.Path.GetFileName(filename));
+            if (localDirectory.Length > 0)
             {
-                var baseDir = System.IO.Path.GetFullPath(D).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
-                if (!System.IO.Path.GetFullPath(F).StartsWith(baseDir, StringComparison.Ordinal))
+                var baseDir = System.IO.Path.GetFullPath(localDirectory).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+                if (!System.IO.Path.GetFullPath(localFilePath).StartsWith(baseDir, StringComparison.Ordinal))
                 {
                     throw new ArgumentException("Invalid attachment file name", nameof(filename));
                 }
-                await DependencyService.Get<IFileIO>().SaveBinaryFileWithPath(F, filecontents);
+                await DependencyService.Get<IFileIO>().SaveBinaryFileWithPath(localFilePath, filecontents);
             }
-            return F;
+            return localFilePath;
         }
 
         private static string GetFlatDate()

@@ -8,10 +8,10 @@ namespace Evbelio.Mobile.RegEx
 
         public static bool AreOnlyNumbers(string Numbers)
         {
-            var myRegexCheckEvbelioPhoneNumber = new Regex(NumbersOnlyPattern);
-            var match1 = myRegexCheckEvbelioPhoneNumber.Match(Numbers);
+            var myRegexCheckOnlyNumbers = new Regex(NumbersOnlyPattern);
+            var match = myRegexCheckOnlyNumbers.Match(Numbers);
 
-            return match1.Success;
+            return match.Success;
         }
     }
 }

@@ -10,18 +10,18 @@ namespace Evbelio.Mobile.RegEx
 
         public static bool IsPasswordValid(string password)
         {
-            var myRegexCheckEvbelioPhoneNumber = new Regex(passwordPattern);
-            var match1 = myRegexCheckEvbelioPhoneNumber.Match(password);
+            var myRegexCheckPassword = new Regex(passwordPattern);
+            var match = myRegexCheckPassword.Match(password);
 
-            return match1.Success;
+            return match.Success;
         }
 
         internal static bool AreThereRepeats(string password)
         {
-            var myRegexCheckEvbelioPhoneNumber = new Regex(passwordRepeatsPattern);
-            var match1 = myRegexCheckEvbelioPhoneNumber.Match(password);
+            var myRegexCheckPasswordRepeats = new Regex(passwordRepeatsPattern);
+            var match = myRegexCheckPasswordRepeats.Match(password);
 
-            return match1.Success;
+            return match.Success;
         }
     }
 }

@@ -16,12 +16,12 @@ namespace Evbelio.Mobile.RegEx
             largest = largestLength;
         }
 
-        public bool isPasswordValid(string password)
+        public bool IsTextValid(string text)
         {
             var myRegexCheckTextWithSpecialChars = new Regex(string.Format(TextPattern,smallest,largest));
-            var match1 = myRegexCheckTextWithSpecialChars.Match(password);
+            var match = myRegexCheckTextWithSpecialChars.Match(text);
 
-            return match1.Success;
+            return match.Success;
         }
     }
 }

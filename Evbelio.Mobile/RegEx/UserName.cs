@@ -8,10 +8,10 @@ namespace Evbelio.Mobile.RegEx
 
         public static bool IsUserNameValid(string username)
         {
-            var myRegexCheckEvbelioPhoneNumber = new Regex(usernamePattern);
-            var match1 = myRegexCheckEvbelioPhoneNumber.Match(username);
+            var myRegexCheckUserName = new Regex(usernamePattern);
+            var match = myRegexCheckUserName.Match(username);
 
-            return match1.Success;
+            return match.Success;
         }
     }
 }

@@ -20,10 +20,10 @@ namespace Evbelio.Mobile.SQLite
         /// </summary>
         public async Task WriteReceivedMessages(List<SimpleTransportEnvelope> JsonSimpleTransportEnvelope, string EncryptSk)
         {
-            List<EvbelioReceivedMsgs> R = await TransportToMsgConvert(JsonSimpleTransportEnvelope, EncryptSk);
+            List<EvbelioReceivedMsgs> ReceivedMessages = await TransportToMsgConvert(JsonSimpleTransportEnvelope, EncryptSk);
 
             //now write the inserts
-            await SQLiteConnection.SQLiteDatabase.InsertAllAsync(R);
+            await SQLiteConnection.SQLiteDatabase.InsertAllAsync(ReceivedMessages);
         }
 
         /// <summary>
