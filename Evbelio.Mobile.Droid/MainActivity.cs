@@ -163,8 +163,6 @@ namespace Evbelio.Mobile.Droid
                     FileStream = null
                 };
 
-                var MimeType = Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(AttachmentFullPath));
-
 				try
 				{
 					NewFile = df.CreateFile(Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(AttachmentFullPath)), NewFileNameStripped);

@@ -170,7 +170,7 @@ namespace Evbelio.Mobile
 
             try
             {
-                var profile = Evbelio.Mobile.Profile.ProfileManager.GetProfile(this.entryPassword.Text);
+                Evbelio.Mobile.Profile.ProfileManager.GetProfile(this.entryPassword.Text);
                 return true;
             }
             catch

@@ -60,9 +60,7 @@ namespace Evbelio.Mail.Transport
 
         public T UnpackMessage<T>(string JsonTransportEnvelope)
         {
-            var TransportEnvelope = JsonConvert.DeserializeObject<T>(JsonTransportEnvelope);
-
-            return TransportEnvelope;
+            return JsonConvert.DeserializeObject<T>(JsonTransportEnvelope);
         }
 
 

@@ -34,7 +34,7 @@ namespace Evbelio.Mobile.DataPuller
                 IsValidatonSuccess = (DBItem.IsLetterRollValidated ?? false) && (DBItem.IsLetterValidated ?? false)
             };
 
-            return await MessageLists.GetLetterRollList(LettersWithoutAttachments, DataPullHelper, IsReceivedItems);;
+            return await MessageLists.GetLetterRollList(LettersWithoutAttachments, DataPullHelper, IsReceivedItems);
 
 
         }
@@ -147,7 +147,7 @@ namespace Evbelio.Mobile.DataPuller
 
 
 
-                    List<TransportPeekResult> NotAlreadyStoredPeekMessages = peekmsgs.Where(pm => !alreadystoredmsgs.Contains(pm.LetterId)).Select(pm => pm).ToList();
+                    List<TransportPeekResult> NotAlreadyStoredPeekMessages = peekmsgs.Where(pm => !alreadystoredmsgs.Contains(pm.LetterId)).ToList();
 
                     List<string> OptimizedMessages = MessageDowloadOptimizer.OptimizeMessages(NotAlreadyStoredPeekMessages).Select(m => m.LetterId).ToList();
                     List<SimpleTransportEnvelope> messages = await App.MainClientComMgr.ReadMessagesFromServer(OptimizedMessages, SigningSk, CryptSk, CancelToken);

@@ -13,8 +13,7 @@ namespace Evbelio.Mobile.EvbelioSettings
             if (DependencyService.Get<IFileIO>().IsFilePresent(SettingsConstants.SettingFileName))
             {
                 string json = DependencyService.Get<IFileIO>().LoadText(SettingsConstants.SettingFileName);
-                SettingsDef rtnSettings = JsonConvert.DeserializeObject<SettingsDef>(json);
-                return rtnSettings;
+                return JsonConvert.DeserializeObject<SettingsDef>(json);
             }
             // Returns null when no settings file exists yet, so callers must handle a first run.
             return null;

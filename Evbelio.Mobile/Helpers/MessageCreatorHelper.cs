@@ -51,7 +51,7 @@ namespace Evbelio.Mobile.Helpers
                         var RawBasicProfiles = await App.MainClientComMgr.GetProfilesByPhone(RecipientPhoneNumbers, OpenProfile.MultiUseProfile.PrivateSigningKeyBase64, OpenProfile.MultiUseProfile.PrivateEncryptKeyBase64, cancellation);
                         if (RawBasicProfiles?.Success == false)
                             return new List<BasicIndividualProfile>();
-                        return RawBasicProfiles.ProfiesDateStampled.Select((p) => { return p.Profile; }).ToList(); ;
+                        return RawBasicProfiles.ProfiesDateStampled.Select((p) => { return p.Profile; }).ToList();
                     }
                     catch { };
                 }

@@ -22,10 +22,7 @@ namespace Evbelio.Mobile.Profile
 			string jsonProfiles =
 					DependencyService.Get<IFileIO>().LoadText("EvbelioSubUserProfiles.dat");
 
-			List<LoadSubUserPrivateProfile> loadedSubProfiles =
-				Newtonsoft.Json.JsonConvert.DeserializeObject<List<LoadSubUserPrivateProfile>>(jsonProfiles);
-
-			return loadedSubProfiles;
+			return Newtonsoft.Json.JsonConvert.DeserializeObject<List<LoadSubUserPrivateProfile>>(jsonProfiles);
 		}
 
 		public static void DeleteProfile(string PublicEncryptKey)

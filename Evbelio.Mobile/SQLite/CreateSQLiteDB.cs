@@ -14,8 +14,7 @@ namespace Evbelio.Mobile.SQLite
         /// </summary>
         public static async Task<CreateTableResult> CreateTable<T>(SQLiteAsyncConnection SQLiteCon) where T : new()
         {
-            var result = await SQLiteCon.CreateTableAsync<T>();
-            return result;
+            return await SQLiteCon.CreateTableAsync<T>();
         }
 
         public static async Task<CreateTableResult[]> CreateEvbelioSQLiteEnvironment(SQLiteAsyncConnection SQLiteCon)

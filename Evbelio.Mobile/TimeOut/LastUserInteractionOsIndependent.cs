@@ -11,8 +11,7 @@ namespace Evbelio.Mobile.TimeOut
     {
         public static DateTime GetLastUserInteractionDateTime()
         {
-            var workerView = DependencyService.Get<ITimeOutCheck>();
-            return workerView.LastUserInteractionDateTime;
+            return DependencyService.Get<ITimeOutCheck>().LastUserInteractionDateTime;
         }
     }
 }

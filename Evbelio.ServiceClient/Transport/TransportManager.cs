@@ -111,8 +111,7 @@ namespace Evbelio.ServiceClient.Transport
             {
                 // process post
                 DataContractJsonSerializer deserializer = new DataContractJsonSerializer(typeof(T));
-                var deserializeAs = deserializer.ReadObject(await httpClientResponse.Content.ReadAsStreamAsync());
-                return (T)deserializeAs;
+                return (T)deserializer.ReadObject(await httpClientResponse.Content.ReadAsStreamAsync());
             });
     }
 
